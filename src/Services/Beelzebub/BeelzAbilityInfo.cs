@@ -4,8 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using BepInEx;
 using ProjectM;
-using ProjectM.Shared;
-using Garrivo.Data;
 using Unity.Entities;
 
 namespace Garrivo.Services.Beelzebub;

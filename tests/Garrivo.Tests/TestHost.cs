@@ -1,0 +1,51 @@
+using BepInEx.Logging;
+using Garrivo;
+using GarrivoHost;
+using UnityEngine;
+
+// The mod's state is static, as it is in the game: the tests share one loaded plugin and run one
+// at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Garrivo.Tests;
+
+/// <summary>The stand-in game with the plugin loaded once, as BepInEx loads it.</summary>
+internal static class TestHost
+{
+    public static readonly List<string> Log = new();
+    public static readonly List<string> Printed = new();
+    private static readonly GameHost _host = Load();
+
+    private static GameHost Load()
+    {
+        ManualLogSource.Logged += (level, source, text) => Log.Add(level + ": " + text);
+        var host = new GameHost { Print = Printed.Add };
+        GameHost.LoadPlugins(typeof(Plugin).Assembly);
+        return host;
+    }
+
+    /// <summary>A fresh world: the last one is left (the mod resets), the clock is set, and the record is cleared.</summary>
+    public static GameHost Fresh(float now = 1000f)
+    {
+        _host.Leave();
+        Time.realtimeSinceStartup = now;
+        _host.Join();
+        Log.Clear();
+        Printed.Clear();
+        return _host;
+    }
+
+    /// <summary>Runs frames, moving the clock on by the given step each time.</summary>
+    public static void Frames(int count, float step = 0.1f)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Time.realtimeSinceStartup += step;
+            _host.Frame();
+        }
+    }
+
+    /// <summary>What went to the server, in order.</summary>
+    public static List<string> Sent => Printed.Where(p => p.StartsWith("-> server: ")).Select(p => p["-> server: ".Length..]).ToList();
+    public static List<string> Chat => Printed.Where(p => p.StartsWith("[chat] ")).Select(p => p["[chat] ".Length..]).ToList();
+}
