@@ -5,7 +5,9 @@ using Garrivo.Behaviors;
 using Garrivo.Config;
 using Garrivo.Patches;
 using Garrivo.Services;
+using Garrivo.Services.Nyar;
 using Garrivo.UI;
+using Garrivo.UI.ModContent;
 using Garrivo.Utils;
 
 namespace Garrivo;
@@ -25,7 +27,20 @@ public class Plugin : BasePlugin
         AddComponent<CoreUpdateBehavior>();
         UIManager = new UIManager();
 
+        CoreUpdateBehavior.Actions.Add(NyarProtocolService.Tick);
+        CoreUpdateBehavior.Actions.Add(NyarToastHost.Tick);
+        ChatReceivePatch.Handlers.Add(OnNyarLine);
         WorldTeardownPatch.Resets.Add(OutboundLedger.Reset);
+        WorldTeardownPatch.Resets.Add(NyarProtocolService.Reset);
+        WorldTeardownPatch.Resets.Add(NyarToastHost.Clear);
         LogUtils.LogInfo("Garrivo loaded.");
+    }
+
+    /// <summary>Nyar's protocol lines go to its client, every line to its reply captures; none is claimed.</summary>
+    private static bool OnNyarLine(string line)
+    {
+        NyarCapture.Observe(line);
+        if (NyarWireParser.IsNyarLine(line)) NyarProtocolService.HandleLine(line);
+        return false;
     }
 }

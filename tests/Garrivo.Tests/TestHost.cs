@@ -45,6 +45,8 @@ internal static class TestHost
         }
     }
 
+    public static void ServerSays(string line) => _host.ServerSays(line);
+
     /// <summary>What went to the server, in order.</summary>
     public static List<string> Sent => Printed.Where(p => p.StartsWith("-> server: ")).Select(p => p["-> server: ".Length..]).ToList();
     public static List<string> Chat => Printed.Where(p => p.StartsWith("[chat] ")).Select(p => p["[chat] ".Length..]).ToList();

@@ -41,8 +41,10 @@ internal static class NyarBatchRunner
         NyarState.ClearError();
         NyarState.SetResult(true, batch.Progress);
         Fire();
-        // Ticks once at once so the first command goes out now, not on the next frame.
-        Tick();
+        // Ticks once at once so the first command goes out now, not on the next frame. An empty
+        // batch is already done, and Tick only runs a busy one, so it finishes here.
+        if (batch.Finished) Finish();
+        else Tick();
         return true;
     }
 

@@ -100,7 +100,9 @@ internal static class NyarCapture
         {
             // The opener is `<spawnId> "<name>" at (<x>,<z>) <did> @devotion:` - §15. The quoted name may
             // contain spaces (a saved name can be a whole sentence), so never match it as a token.
-            if (!text.StartsWith(_infoId + " \"", StringComparison.OrdinalIgnoreCase)) return;
+            // A disabled event answers with the single line `<spawnId> disabled: <reason>`.
+            if (!text.StartsWith(_infoId + " \"", StringComparison.OrdinalIgnoreCase)
+                && !text.StartsWith(_infoId + " disabled: ", StringComparison.OrdinalIgnoreCase)) return;
             _infoStarted = true;
             _info.Clear();
             InfoId = _infoId; // "" until a NEW answer lands

@@ -701,8 +701,8 @@ internal static class NyarProtocolService
         if (NyarBatchRunner.OnErr(line, inFlight, text)) return;
         NyarState.SetError(string.IsNullOrEmpty(verb) || verb == "-" ? cmd : cmd + " " + verb, text);
         // Only commands with a verb, meaning actions, also set a failed result; plain read errors
-        // set only the error.
-        if (!string.IsNullOrEmpty(verb)) NyarState.SetResult(false, text);
+        // ("-" or no verb) set only the error.
+        if (!string.IsNullOrEmpty(verb) && verb != "-") NyarState.SetResult(false, text);
     }
 
     private static void OnEv(NyarLine line)
