@@ -6,9 +6,11 @@ using Garrivo.Config;
 using Garrivo.Patches;
 using Garrivo.Services;
 using Garrivo.Services.Nyar;
+using Garrivo.Services.Uriel;
 using Garrivo.UI;
 using Garrivo.UI.ModContent;
 using Garrivo.Utils;
+using UnityEngine;
 
 namespace Garrivo;
 
@@ -30,9 +32,15 @@ public class Plugin : BasePlugin
         CoreUpdateBehavior.Actions.Add(NyarProtocolService.Tick);
         CoreUpdateBehavior.Actions.Add(NyarToastHost.Tick);
         ChatReceivePatch.Handlers.Add(OnNyarLine);
+        CoreUpdateBehavior.Actions.Add(UrielClient.Pump);
+        CoreUpdateBehavior.Actions.Add(TickUriel);
+        ChatReceivePatch.Handlers.Add(OnUrielLine);
         WorldTeardownPatch.Resets.Add(OutboundLedger.Reset);
         WorldTeardownPatch.Resets.Add(NyarProtocolService.Reset);
         WorldTeardownPatch.Resets.Add(NyarToastHost.Clear);
+        WorldTeardownPatch.Resets.Add(UrielFeatureState.Reset);
+        WorldTeardownPatch.Resets.Add(UrielEvents.Reset);
+        WorldTeardownPatch.Resets.Add(UrielClient.Reset);
         LogUtils.LogInfo("Garrivo loaded.");
     }
 
@@ -42,5 +50,23 @@ public class Plugin : BasePlugin
         NyarCapture.Observe(line);
         if (NyarWireParser.IsNyarLine(line)) NyarProtocolService.HandleLine(line);
         return false;
+    }
+
+    /// <summary>Uriel's feature picture, control replies and castle events read every line; none is claimed.</summary>
+    private static bool OnUrielLine(string line)
+    {
+        UrielFeatureState.Observe(line);
+        UrielEvents.Observe(line);
+        return false;
+    }
+
+    private static float _nextUrielTick;
+
+    /// <summary>The control windows' deadlines, on a 2 s cadence.</summary>
+    private static void TickUriel()
+    {
+        if (Time.realtimeSinceStartup < _nextUrielTick) return;
+        _nextUrielTick = Time.realtimeSinceStartup + 2f;
+        UrielFeatureState.Tick();
     }
 }

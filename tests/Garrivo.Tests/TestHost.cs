@@ -24,11 +24,11 @@ internal static class TestHost
         return host;
     }
 
-    /// <summary>A fresh world: the last one is left (the mod resets), the clock is set, and the record is cleared.</summary>
-    public static GameHost Fresh(float now = 1000f)
+    /// <summary>A fresh world: the last one is left (the mod resets), the clock moves on, and the record is cleared.</summary>
+    public static GameHost Fresh()
     {
         _host.Leave();
-        Time.realtimeSinceStartup = now;
+        Time.realtimeSinceStartup += 1000f;
         _host.Join();
         Log.Clear();
         Printed.Clear();
