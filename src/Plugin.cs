@@ -5,6 +5,8 @@ using Garrivo.Behaviors;
 using Garrivo.Config;
 using Garrivo.Patches;
 using Garrivo.Services;
+using Garrivo.Services.Bloodcraft;
+using Garrivo.Services.Emberglass;
 using Garrivo.Services.Nyar;
 using Garrivo.Services.Uriel;
 using Garrivo.UI;
@@ -28,6 +30,10 @@ public class Plugin : BasePlugin
         new Harmony(GUID).PatchAll(typeof(Plugin).Assembly);
         AddComponent<CoreUpdateBehavior>();
         UIManager = new UIManager();
+
+        ChatReceivePatch.Handlers.Add(BcResetRunner.TryHandleInbound);
+        WorldTeardownPatch.Resets.Add(BcResetRunner.OnWorldTeardown);
+        EmberglassBloodcraftBridge.Schedule(Settings.UseEmberglassBridge);
 
         CoreUpdateBehavior.Actions.Add(NyarProtocolService.Tick);
         CoreUpdateBehavior.Actions.Add(NyarToastHost.Tick);

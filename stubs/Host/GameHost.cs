@@ -1,6 +1,8 @@
 // Stand-in for the game client with BepInEx: loads the plugin, runs frames, and plays the game's
 // part in chat. It holds no answers of its own: the server's lines come from whoever runs it.
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
 using BepInEx;
 using BepInEx.Unity.IL2CPP;
 using ProjectM;
@@ -26,6 +28,23 @@ public sealed class GameHost
     {
         foreach (Type type in assembly.GetTypes().Where(t => t.GetCustomAttribute<BepInPlugin>() != null))
             ((BasePlugin)Activator.CreateInstance(type)).Load();
+    }
+
+    /// <summary>Loads the Emberglass client mod stand-in, as if it were installed beside the mod.</summary>
+    public static void LoadEmberglass() => Assembly.Load("Emberglass");
+
+    /// <summary>A Bloodcraft packet arrives over Emberglass, on this thread or on a worker.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool EmberglassPacket(string message, bool offThread)
+    {
+        bool Receive() => Emberglass.API.Shared.VNetwork.Receive("BloodcraftEclipseBridge.Messages.EclipseServerMessagePacket",
+            JsonSerializer.Serialize(new { Message = message }), World?.LocalUser);
+        if (!offThread) return Receive();
+        bool received = false;
+        var worker = new Thread(() => received = Receive());
+        worker.Start();
+        worker.Join();
+        return received;
     }
 
     /// <summary>Enters a world as a local user who is not an admin.</summary>
@@ -89,7 +108,11 @@ public sealed class GameHost
             case "leave": Leave(); Print("Left the world."); break;
             case "join": Join(arg.Length > 0 ? arg : "Player"); Print("Joined a world."); break;
             case "screen": foreach (string text in Screen()) Print("[screen] " + text); break;
-            default: Print("Commands: say <text>, server <line>, adminauth, leave, join [name], screen, wait <seconds>, quit"); break;
+            case "emberglass":
+            case "emberglass-worker":
+                Print(EmberglassPacket(arg, parts[0] == "emberglass-worker") ? "Packet delivered over Emberglass." : "No Emberglass handler for the packet.");
+                break;
+            default: Print("Commands: say <text>, server <line>, adminauth, leave, join [name], screen, emberglass[-worker] <message>, wait <seconds>, quit"); break;
         }
         return true;
     }

@@ -1,5 +1,6 @@
 // The host's console: loads Garrivo.dll from beside itself, joins a world and runs frames in real
 // time while reading commands from standard input ("wait <seconds>" lets frames run first).
+// With --emberglass, the Emberglass client mod stand-in is loaded first, as if installed.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
@@ -10,6 +11,7 @@ using UnityEngine;
 
 ManualLogSource.Logged += (level, source, text) => Console.WriteLine($"[{level,-7}:{source}] {text}");
 var host = new GameHost();
+if (args.Contains("--emberglass")) GameHost.LoadEmberglass();
 GameHost.LoadPlugins(Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, "Garrivo.dll")));
 host.Join();
 Console.WriteLine("In a world as Player. Type 'help' for the commands.");

@@ -14,12 +14,23 @@ internal static class TestHost
 {
     public static readonly List<string> Log = new();
     public static readonly List<string> Printed = new();
+    /// <summary>The key the tests' Bloodcraft server signs with, shared through secrets.json.</summary>
+    public static readonly byte[] SharedKey = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
     private static readonly GameHost _host = Load();
 
+    /// <summary>
+    /// The game as the tests play it: Emberglass installed beside the mod, and the mod's config
+    /// turning its Emberglass bridge on, with the server's shared key.
+    /// </summary>
     private static GameHost Load()
     {
+        BepInEx.Paths.ConfigPath = Directory.CreateTempSubdirectory("garrivo-tests").FullName;
+        File.WriteAllText(Path.Combine(BepInEx.Paths.ConfigPath, Plugin.GUID + ".cfg"), "[Bloodcraft]\nUseEmberglassBridge = true\n");
+        Directory.CreateDirectory(Path.Combine(BepInEx.Paths.ConfigPath, "Garrivo"));
+        File.WriteAllText(Path.Combine(BepInEx.Paths.ConfigPath, "Garrivo", "secrets.json"), $"{{\"SharedKey\": \"{Convert.ToBase64String(SharedKey)}\"}}");
         ManualLogSource.Logged += (level, source, text) => Log.Add(level + ": " + text);
         var host = new GameHost { Print = Printed.Add };
+        GameHost.LoadEmberglass();
         GameHost.LoadPlugins(typeof(Plugin).Assembly);
         return host;
     }
