@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static Garrivo.Services.Guides.CommandRef;
 
 namespace Garrivo.Services.Guides
 {
@@ -373,7 +374,7 @@ namespace Garrivo.Services.Guides
                         $"Try it as admin first: {C(".uriel findprefab chest")}, then {C(".uriel spawn <name> here")} inside a castle plot.",
                         $"Block anything that misbehaves: {C(".uriel block <guid>")}.",
                         "Pick the player model in the config: PlayerAccessMode (Discovery or Full), DiscoveryChancePercent, NonDestructibleUnlock, and an optional build cost (PrefabCostItem + PrefabCostStack).",
-                        $"Set player rules with {C("")} (every object) and {C("")} (one object): per-plot limit, cost, and whether indestructible or respawning copies are allowed.",
+                        $"Set player rules with {C(".uriel objcfgglobal")} (every object) and {C(".uriel objcfg")} (one object): per-plot limit, cost, and whether indestructible or respawning copies are allowed.",
                         $"Set ObjectSpawn.AdminOnly = false and restart. Grant objects players can't discover with {C(".uriel grant")} or {C(".uriel grantall")}.");
                     d.P("Spawn conditions (the object-spawn defaults) live in BepInEx/config/Uriel/object_conditions.json. A per-object value overrides the global one. Fields:");
                     d.Bullets(

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static Garrivo.Services.Guides.CommandRef;
 
 namespace Garrivo.Services.Guides;
 
@@ -93,7 +94,7 @@ internal static partial class Guides
                 // as the cfg section suffix.
                 d.P("Faust gates 13 features. Each has a lowercase key used "
                     + "in admin commands and in the cfg section name ("
-                    + Code("[Faust.<key>]") + ").");
+                    + C("[Faust.<key>]") + ").");
                 // Each bullet names its feature key, what it reveals and the tab that shows it.
                 // The stats feature maps to three tabs because it also gates the Admin: Oversight
                 // reports.
@@ -123,7 +124,7 @@ internal static partial class Guides
                     + "region of every online player. Tab: Player Positions.",
                     "<b>heatmap</b>: a density grid of where players spend "
                     + "time, server-wide or for one player. Needs collection "
-                    + "turned on (" + Code("[Faust.Heatmap] Enabled") + "). "
+                    + "turned on (" + C("[Faust.Heatmap] Enabled") + "). "
                     + "Tab: Player Positions.",
                     "<b>stats</b>: server statistics and charts (playtime, "
                     + "population, activity by hour and day, retention, "
@@ -151,16 +152,16 @@ internal static partial class Guides
                 d.Bullets(
                     "<b>Off</b>: the feature is switched off for everyone, "
                     + "admins included. Queries reply "
-                    + Code("code=disabled") + ".",
+                    + C("code=disabled") + ".",
                     "<b>AdminOnly</b> (the default for all 13): only admins "
-                    + "get answers. Players get " + Code("code=noaccess")
+                    + "get answers. Players get " + C("code=noaccess")
                     + ".",
                     "<b>Players</b>: anyone may query it, subject to the "
                     + "other gates below.");
                 // The access value is spelled Players in the command, but the matching button in
                 // Garrivo is labelled Admins for AdminOnly. The button text and the enum value
                 // differ.
-                d.P("Change it with " + Code(".faust admin set <feature> access=Players")
+                d.P("Change it with " + C(".faust admin set <feature> access=Players")
                     + " or the <b>Admin: Control</b> → <b>Adjust settings</b> "
                     + "buttons <b>Off</b> / <b>Admins</b> / <b>Players</b>. "
                     + "It applies at once.");
@@ -177,23 +178,23 @@ internal static partial class Guides
                 // These three steps are the ones admins are never exempt from, which is why they
                 // sit ahead of every exemptable check.
                 d.Steps(
-                    "Faust ready (" + Code("notready") + ") and the master "
-                    + "switch " + Code("[Faust] Enabled") + " ("
-                    + Code("disabled") + ").",
-                    "An admin block or schedule (" + Code("blocked") + ", "
-                    + Code("schedule") + ").",
-                    "The feature's access is not Off (" + Code("disabled")
+                    "Faust ready (" + C("notready") + ") and the master "
+                    + "switch " + C("[Faust] Enabled") + " ("
+                    + C("disabled") + ").",
+                    "An admin block or schedule (" + C("blocked") + ", "
+                    + C("schedule") + ").",
+                    "The feature's access is not Off (" + C("disabled")
                     + ").",
-                    "The per-player anti-spam floor " + Code("RateLimitSeconds")
-                    + " (" + Code("ratelimit") + ").",
-                    "The unlock requirement (" + Code("locked") + ").",
-                    "The access level (" + Code("noaccess") + ").",
-                    "The PvP / PvE availability (" + Code("pvp") + ").",
-                    "The proximity requirement (" + Code("notnear") + ").",
+                    "The per-player anti-spam floor " + C("RateLimitSeconds")
+                    + " (" + C("ratelimit") + ").",
+                    "The unlock requirement (" + C("locked") + ").",
+                    "The access level (" + C("noaccess") + ").",
+                    "The PvP / PvE availability (" + C("pvp") + ").",
+                    "The proximity requirement (" + C("notnear") + ").",
                     "The cooldown and the window / period allowance ("
-                    + Code("cooldown") + ", " + Code("window") + ").",
+                    + C("cooldown") + ", " + C("window") + ").",
                     "The item cost: the requester must carry it ("
-                    + Code("cost") + ").");
+                    + C("cost") + ").");
                 // The exemption is split across two switches. AdminsExempt covers the per-feature
                 // checks, while RateLimitAdminsExempt covers the global rate limit. Keep this list
                 // identical to the AdminsExempt config row.
@@ -220,7 +221,7 @@ internal static partial class Guides
                     + "so a not-found lookup or a refused query costs "
                     + "nothing. Garrivo shows the price in each tab's grey "
                     + "line.");
-                d.P("Use " + Code(".faust admin prefab <nameFragment>")
+                d.P("Use " + C(".faust admin prefab <nameFragment>")
                     + " to find an item's PrefabGUID.");
             });
             // These four settings combine. The cooldown applies after each use. The period bounds
@@ -247,13 +248,13 @@ internal static partial class Guides
                 // with code=window until the daily period rolls over.
                 d.P("Example: WindowSeconds 600, PeriodSeconds 86400, "
                     + "MaxUsesPerPeriod 1 gives one 10-minute window per day. "
-                    + "Outside it the query replies " + Code("code=window")
+                    + "Outside it the query replies " + C("code=window")
                     + " with the seconds until the period rolls over.");
                 // Usage locks are kept in their own file, so wiping the usage store clears
                 // cooldowns and windows but leaves unlocks and activity history untouched.
                 d.P("Usage is tracked per player and feature and survives a "
-                    + "restart (" + Code("BepInEx/config/Faust/feature_usage.json")
-                    + "). " + Code(".faust admin data wipe usage confirm")
+                    + "restart (" + C("BepInEx/config/Faust/feature_usage.json")
+                    + "). " + C(".faust admin data wipe usage confirm")
                     + " clears every lock.");
             });
             s.Detail("PvP availability, unlocks and proximity", d =>
@@ -267,11 +268,11 @@ internal static partial class Guides
                     + "intel PvPOnly.",
                     "<b>Unlock</b>: a progression gate. <b>None</b> (default), "
                     + "<b>FinalBoss</b> (after defeating Dracula), or "
-                    + Code("BossKill:<vbloodGuid>") + " (after defeating that "
+                    + C("BossKill:<vbloodGuid>") + " (after defeating that "
                     + "V Blood). <b>AllBosses</b> and <b>AllQuests</b> are "
                     + "accepted but not detected yet, so they act as "
                     + "grant-only. An admin grant ("
-                    + Code(".faust admin grant <player> <feature>")
+                    + C(".faust admin grant <player> <feature>")
                     + ") always unlocks.",
                     "<b>RequireNearPrefab</b> / <b>RequireNearDistance</b>: "
                     + "the player must stand within that many metres (default "
@@ -306,16 +307,16 @@ internal static partial class Guides
             {
                 d.P("These are admin switches layered on top of the config. "
                     + "They apply to everyone, admins included, and survive a "
-                    + "restart (" + Code("BepInEx/config/Faust/feature_control.json")
+                    + "restart (" + C("BepInEx/config/Faust/feature_control.json")
                     + ").");
                 // The all rule is independent of each feature's own rule. Unblocking all leaves a
                 // per-feature block in place, and the status and troubleshooting text repeat this.
                 d.Bullets(
-                    "<b>Block</b>: " + Code(".faust admin block <feature> [minutes]")
+                    "<b>Block</b>: " + C(".faust admin block <feature> [minutes]")
                     + " closes a feature now. With minutes it reopens by "
                     + "itself (a countdown); without, it stays closed until "
                     + "unblocked.",
-                    "<b>Schedule</b>: " + Code(".faust admin schedule "
+                    "<b>Schedule</b>: " + C(".faust admin schedule "
                     + "<feature> 18:00-22:00")
                     + " allows use only in that daily window, in <b>server "
                     + "local time</b>. A window may wrap past midnight "
@@ -323,7 +324,7 @@ internal static partial class Guides
                     "Use <b>all</b> as the feature to block or schedule every "
                     + "feature at once. The <b>all</b> rule and each "
                     + "feature's own rule are separate: "
-                    + Code(".faust admin unblock all")
+                    + C(".faust admin unblock all")
                     + " clears only the <b>all</b> block, not a block set on "
                     + "one feature.");
             });
@@ -343,18 +344,18 @@ internal static partial class Guides
                     "<b>Kills</b> are tallied on each death and power the "
                     + "leaderboards. Switch: <b>KillTracking</b> (on).",
                     "<b>Heat map</b> samples every online player's position on "
-                    + "a timer. Switch: " + Code("[Faust.Heatmap] Enabled")
+                    + "a timer. Switch: " + C("[Faust.Heatmap] Enabled")
                     + " (<b>off</b>).",
                     "<b>Unlock progress</b> (V Blood defeats and admin "
                     + "grants) and <b>usage</b> locks (cooldowns, windows) "
                     + "are kept for the gate.");
                 // Data is stored under BepInEx/config/Faust rather than the world save, so a world
                 // wipe keeps it. Only the data wipe commands or a new DataNamespace start fresh.
-                d.P("Data lives in " + Code("BepInEx/config/Faust/") + ", not "
+                d.P("Data lives in " + C("BepInEx/config/Faust/") + ", not "
                     + "in the world save, so it <b>survives a world wipe</b>. "
                     + "The same players return, so their history stays useful. "
                     + "Reset it on purpose with "
-                    + Code(".faust admin data wipe")
+                    + C(".faust admin data wipe")
                     + ". History starts when Faust was installed, so \"new "
                     + "players\" means first seen by Faust.");
             });
@@ -400,7 +401,7 @@ internal static partial class Guides
                 d.P("Faust sees the whole map, so it reports bosses your "
                     + "client is too far away to load. <b>Live</b> means Faust "
                     + "found a placed boss within "
-                    + Code("[Faust.Bosses] MapLimit")
+                    + C("[Faust.Bosses] MapLimit")
                     + " (default 9000 world units on both axes) and sends its "
                     + "position, region, HP and level. <b>Not spawned</b> means "
                     + "it found none (defeated, pooled or awaiting respawn).");
@@ -409,7 +410,7 @@ internal static partial class Guides
                 // consistent.
                 d.P("If a boss you know is alive reads Not spawned, raise "
                     + "MapLimit a little (keep it under about 10000) or run "
-                    + Code(".faust admin bossdiag <name>") + ".");
+                    + C(".faust admin bossdiag <name>") + ".");
             });
             s.Detail("World scan: whitelist and filters", d =>
             {
@@ -418,26 +419,26 @@ internal static partial class Guides
                 d.P("The world scan returns only prefabs on an admin-curated "
                     + "whitelist. On first start Faust seeds it from the "
                     + "game's unit and resource-node catalog. Manage it with "
-                    + Code(".faust admin worldscan list|add|remove|seed|clear")
+                    + C(".faust admin worldscan list|add|remove|seed|clear")
                     + ".");
                 // Snapshots are reused for ScanIntervalSeconds, at least 5. With the default 10,
                 // two queries 4 seconds apart share one scan. A result above MaxResults is cut and
                 // flagged as truncated.
                 d.P("Scanning the map is heavy, so Faust caches the snapshot "
-                    + "for " + Code("ScanIntervalSeconds")
+                    + "for " + C("ScanIntervalSeconds")
                     + " (default 10, minimum 5) and rescans only when someone "
                     + "asks after that. A broad result is capped at "
-                    + Code("MaxResults") + " (default 10000); the reply then "
+                    + C("MaxResults") + " (default 10000); the reply then "
                     + "says it was truncated.");
                 // The filter must contain no spaces because it is passed as a single chat
                 // argument. Pairs are separated by commas, as in the set command.
                 d.P("The filter is one token with no spaces, comma-separated: "
-                    + Code("type=units|nodes|all") + ", "
-                    + Code("id=<prefabGuid>") + ", "
-                    + Code("bloodtype=<guid>") + ", "
-                    + Code("bloodqmin=<0-100>") + ", "
-                    + Code("unittype=<n>") + ". Example: "
-                    + Code(".faust api worldscan type=units,bloodqmin=90") + ".");
+                    + C("type=units|nodes|all") + ", "
+                    + C("id=<prefabGuid>") + ", "
+                    + C("bloodtype=<guid>") + ", "
+                    + C("bloodqmin=<0-100>") + ", "
+                    + C("unittype=<n>") + ". Example: "
+                    + C(".faust api worldscan type=units,bloodqmin=90") + ".");
             });
             s.Detail("Heat map", d =>
             {
@@ -445,12 +446,12 @@ internal static partial class Guides
                 // With 25-unit cells, a 1000-unit stretch of map spans 40 cells.
                 d.P("With collection on, Faust records every online player's "
                     + "position every "
-                    + Code("SampleSeconds") + " (default 60, 30-300) into "
-                    + Code("CellSize")
+                    + C("SampleSeconds") + " (default 60, 30-300) into "
+                    + C("CellSize")
                     + " squares (default 25 world units). The all-time map is "
                     + "never pruned; per-day history for the Today / This "
                     + "week / This month windows is kept for "
-                    + Code("RetentionDays") + " (default 30).");
+                    + C("RetentionDays") + " (default 30).");
                 // The Detail button can only merge cells, so a sharper map needs a smaller
                 // CellSize on the server. The heat data is wiped first because cells of two sizes
                 // cannot be combined.
@@ -466,7 +467,7 @@ internal static partial class Guides
             // The greyed state of tabs is a client-side hint only. The text states the server
             // still decides who gets answers, so a greyed tab is not access control.
             s.P("The Faust group appears only after the server answers "
-                + Code(".faust api version") + ". The Boss Status, "
+                + C(".faust api version") + ". The Boss Status, "
                 + "Leaderboards, World Map and Admin tabs are greyed for "
                 + "non-admins (press <b>Re-check admin</b> after adminauth); "
                 + "the server still decides who gets answers.");
@@ -608,11 +609,11 @@ internal static partial class Guides
             });
             // Replies to api commands are machine lines tagged [FAUST:...], which Garrivo parses.
             // Typed by hand they show raw.
-            s.P("Every intel query is a " + Code(".faust api ...")
+            s.P("Every intel query is a " + C(".faust api ...")
                 + " command. Garrivo's tabs send them for you and turn the "
                 + "replies into tables. You can type them in chat, but the "
                 + "replies are raw machine lines ("
-                + Code("[FAUST:castle] ...") + "). The full list is in "
+                + C("[FAUST:castle] ...") + "). The full list is in "
                 + "<b>Admin guide</b> → <b>Machine API (Garrivo uses these)"
                 + "</b>.");
             s.Callout(CalloutKind.Note,
@@ -634,8 +635,8 @@ internal static partial class Guides
             s.Callout(CalloutKind.OffByDefault,
                 "Out of the box: all 13 features are <b>AdminOnly</b>, free, "
                 + "with no cooldown, and admins are exempt. Heat-map "
-                + "collection (" + Code("[Faust.Heatmap] Enabled")
-                + ") and native map markers (" + Code("[Faust.MapMarkers] "
+                + "collection (" + C("[Faust.Heatmap] Enabled")
+                + ") and native map markers (" + C("[Faust.MapMarkers] "
                 + "Enabled") + ") are off. Sessions, concurrency and kill "
                 + "tracking are on.");
             // This key list must match the 13 features described in concepts and the config block
@@ -681,7 +682,7 @@ internal static partial class Guides
                 // Changes made in game are saved to jalnonix.Faust.cfg and apply immediately. Hand
                 // edits need a restart, as the config section says.
                 d.P("Change any Faust setting in game. A change applies at "
-                    + "once and is saved to " + Code("BepInEx/config/"
+                    + "once and is saved to " + C("BepInEx/config/"
                     + "jalnonix.Faust.cfg") + "; no restart.");
                 d.Commands("Config editor", c =>
                 {
@@ -743,7 +744,7 @@ internal static partial class Guides
                         "<b>maxuses</b> (also maxusesperperiod, max): 0 = "
                         + "unlimited. (cfg MaxUsesPerPeriod)",
                         "<b>unlock</b>: None | FinalBoss | "
-                        + Code("BossKill:<guid>") + " | AllBosses | "
+                        + C("BossKill:<guid>") + " | AllBosses | "
                         + "AllQuests. (cfg Unlock)",
                         "<b>nearprefab</b> (also requirenearprefab, near): "
                         + "PrefabGUID, 0 = off. (cfg RequireNearPrefab)",
@@ -788,7 +789,7 @@ internal static partial class Guides
                     e.Callout(CalloutKind.Warning,
                         "Because commas separate pairs, setglobal can store "
                         + "only <b>one</b> SteamID in resetsteamids. For "
-                        + "several, edit " + Code("ResetSteamIds")
+                        + "several, edit " + C("ResetSteamIds")
                         + " in the cfg file and restart.");
                 });
             });
@@ -862,7 +863,7 @@ internal static partial class Guides
                 // When set, ResetSteamIds narrows only clear and wipe. Data status and every other
                 // admin command stay open to all admins.
                 d.Callout(CalloutKind.AdminOnly,
-                    "<b>ResetSteamIds lock.</b> If " + Code("[Faust.Data] "
+                    "<b>ResetSteamIds lock.</b> If " + C("[Faust.Data] "
                     + "ResetSteamIds") + " lists SteamIDs, only those admins "
                     + "may run clear and wipe. Other admins keep every other "
                     + "command, including data status. Empty (default) = any "
@@ -877,7 +878,7 @@ internal static partial class Guides
                     "This makes the server attach real map icons to players. A "
                     + "wrong icon prefab can crash the server in a way Faust "
                     + "cannot catch. Test on a test server first. It needs "
-                    + Code("[Faust.MapMarkers] Enabled") + " = true.");
+                    + C("[Faust.MapMarkers] Enabled") + " = true.");
                 d.Commands("Map markers", c =>
                 {
                     // The auto-off is checked only when a player connects, so on an empty server
@@ -887,7 +888,7 @@ internal static partial class Guides
                         "Mode is on, off or status (default status). On pins an icon on every online player, and on players who join while it is on; minutes sets an auto-off, checked when a player connects.");
                 });
                 // This icon GUID must match the MarkerPrefabGuid default in the config row.
-                d.P("The default icon (" + Code("MarkerPrefabGuid") + " "
+                d.P("The default icon (" + C("MarkerPrefabGuid") + " "
                     + "-892362184, MapIcon_Player) is visible to allies, not "
                     + "admin-only.");
             });
@@ -927,7 +928,7 @@ internal static partial class Guides
                 // Each command's trailing bracket names the feature gating it. For commands with a
                 // days argument, 0 means all time only where that is noted.
                 d.P("Garrivo's tabs send these silently and parse the "
-                    + Code("[FAUST:...]") + " replies. Each is gated by the "
+                    + C("[FAUST:...]") + " replies. Each is gated by the "
                     + "feature in brackets. " + Arg("page") + " pages a long "
                     + "list; " + Arg("days") + " 0 means all time where "
                     + "noted.");
@@ -1027,12 +1028,12 @@ internal static partial class Guides
             // resets.
             s.P("Faust's settings live in <b>BepInEx/config/"
                 + "jalnonix.Faust.cfg</b> on the server. Its data files live "
-                + "in " + Code("BepInEx/config/Faust/") + ".");
+                + "in " + C("BepInEx/config/Faust/") + ".");
             // The live column means the value can be changed in game without a restart. Hand edits
             // always need a restart.
             s.P("<b>live</b> = changes made in game with "
-                + Code(".faust admin setglobal") + " or "
-                + Code(".faust admin set") + " apply at once and are saved to "
+                + C(".faust admin setglobal") + " or "
+                + C(".faust admin set") + " apply at once and are saved to "
                 + "the file. A hand edit of the cfg file always needs a "
                 + "server restart.");
 
@@ -1111,7 +1112,7 @@ internal static partial class Guides
                         // Changing the namespace leaves the old dataset on disk and needs a
                         // restart, hence the restart flag.
                         t.Row("Faust.Collection", "DataNamespace", "(empty)",
-                            "Stores data in " + Code("BepInEx/config/Faust/"
+                            "Stores data in " + C("BepInEx/config/Faust/"
                             + "<name>/") + " instead of the shared folder. "
                             + "Empty = one dataset that survives world wipes. "
                             + "A new name starts a fresh dataset; the old one "
@@ -1188,13 +1189,13 @@ internal static partial class Guides
                     });
             });
 
-            s.Detail(Code("[Faust.<feature>]") + ": the per-feature block", d =>
+            s.Detail(C("[Faust.<feature>]") + ": the per-feature block", d =>
             {
                 // Every feature block shares the same keys and defaults, so one table with
                 // Faust.<Feature> stands for all 13.
                 d.P("Faust writes one block per feature, named "
-                    + Code("[Faust.<feature>]") + " with the lowercase key, "
-                    + "for example " + Code("[Faust.castleinfo]") + ". Every "
+                    + C("[Faust.<feature>]") + " with the lowercase key, "
+                    + "for example " + C("[Faust.castleinfo]") + ". Every "
                     + "block has the same settings and the same defaults:");
                 d.Bullets(
                     "playerpositions, castleinfo, playerinfo, "
@@ -1244,7 +1245,7 @@ internal static partial class Guides
                             + "until the period rolls over. 0 = unlimited. "
                             + "(maxuses)", "live");
                         t.Row("Faust.<Feature>", "Unlock", "None",
-                            "None | FinalBoss | " + Code("BossKill:<vbloodGuid>")
+                            "None | FinalBoss | " + C("BossKill:<vbloodGuid>")
                             + " | AllBosses | AllQuests (the last two are "
                             + "grant-only for now). (unlock)", "live");
                         t.Row("Faust.<Feature>", "RequireNearPrefab", "0",
@@ -1267,7 +1268,7 @@ internal static partial class Guides
             {
                 d.Bullets(
                     "Garrivo shows the group only after "
-                    + Code(".faust api version") + " gets a reply. Press "
+                    + C(".faust api version") + " gets a reply. Press "
                     + "<b>Re-check now</b> in the Faust rail, for example "
                     + "after switching servers.",
                     "If the server has no Faust, the rail says <b>Faust not "
@@ -1290,8 +1291,8 @@ internal static partial class Guides
                 + "(code=disabled)", d =>
             {
                 d.P("The master switch is off or the feature's access is Off. "
-                    + "Admin fix: " + Code(".faust admin setglobal enabled=on")
-                    + " or " + Code(".faust admin set <feature> access=AdminOnly")
+                    + "Admin fix: " + C(".faust admin setglobal enabled=on")
+                    + " or " + C(".faust admin set <feature> access=AdminOnly")
                     + ".");
             });
             s.Detail("\"Access denied - this query is admin-only\" "
@@ -1300,7 +1301,7 @@ internal static partial class Guides
                 // The admin fix restores AdminOnly rather than Players, since Off blocks admins as
                 // well.
                 d.P("The feature is AdminOnly, the default for all features. "
-                    + "Admin fix: " + Code(".faust admin set <feature> "
+                    + "Admin fix: " + C(".faust admin set <feature> "
                     + "access=Players") + ". A grant does not open an "
                     + "AdminOnly feature.");
             });
@@ -1312,16 +1313,16 @@ internal static partial class Guides
                     "<b>code=cooldown</b>: this feature's cooldown is running. "
                     + "<b>code=window</b>: the period's uses are spent; it "
                     + "resets when the period rolls over.",
-                    "Admin: " + Code(".faust admin data wipe usage confirm")
+                    "Admin: " + C(".faust admin data wipe usage confirm")
                     + " clears every player's locks.");
             });
             s.Detail("Blocked or outside its hours", d =>
             {
                 d.P("<b>code=blocked</b> or <b>code=schedule</b> come from an "
                     + "admin block or schedule and apply to admins too. Check "
-                    + "with " + Code(".faust admin status") + ", then "
-                    + Code(".faust admin unblock <feature>") + " or "
-                    + Code(".faust admin schedule <feature> clear") + ". "
+                    + "with " + C(".faust admin status") + ", then "
+                    + C(".faust admin unblock <feature>") + " or "
+                    + C(".faust admin schedule <feature> clear") + ". "
                     + "Unblocking all does not clear a block set on one "
                     + "feature.");
             });
@@ -1329,7 +1330,7 @@ internal static partial class Guides
             {
                 d.Bullets(
                     "<b>code=locked</b>: defeat the required V Blood or "
-                    + "Dracula, or ask an admin to " + Code(".faust admin grant "
+                    + "Dracula, or ask an admin to " + C(".faust admin grant "
                     + "<player> <feature>") + ".",
                     "<b>code=cost</b>: carry the item and quantity shown. You "
                     + "are charged only for a real answer.",
@@ -1354,7 +1355,7 @@ internal static partial class Guides
             {
                 d.Bullets(
                     "<b>Heat map</b>: collection is off by default. Admin: "
-                    + Code(".faust admin setglobal heatmapenabled=on") + ", "
+                    + C(".faust admin setglobal heatmapenabled=on") + ", "
                     + "then wait for samples.",
                     "<b>Leaderboards</b>: need KillTracking on, and count only "
                     + "kills since it was on.",
@@ -1366,26 +1367,26 @@ internal static partial class Guides
                 d.Bullets(
                     "<b>No resource nodes</b>: they are not whitelisted. Admin: "
                     + "<b>Seed defaults</b> on Admin: Control, or "
-                    + Code(".faust admin worldscan seed") + ".",
+                    + C(".faust admin worldscan seed") + ".",
                     "<b>Results cut short</b>: the reply was truncated at "
                     + "MaxResults. Narrow the filter or raise "
                     + "worldscanmaxresults.",
                     "<b>A live boss reads Not spawned</b>: raise bossmaplimit a "
                     + "little (under about 10000) or run "
-                    + Code(".faust admin bossdiag <name>") + ".");
+                    + C(".faust admin bossdiag <name>") + ".");
             });
             s.Detail("Admin commands refused or rejected", d =>
             {
                 d.Bullets(
                     "<b>\"Rejected: ... use setting=value\"</b>: set and "
                     + "setglobal take pairs with no spaces, comma-separated: "
-                    + Code(".faust admin set stats access=Players,cooldown=30")
+                    + C(".faust admin set stats access=Players,cooldown=30")
                     + ".",
                     "<b>\"not authorized to clear/reset Faust data\"</b>: "
                     + "[Faust.Data] ResetSteamIds"
                     + " limits clear and wipe to listed SteamIDs.",
                     "<b>Show on map says disabled</b>: "
-                    + Code("[Faust.MapMarkers] Enabled") + " is false. Read the "
+                    + C("[Faust.MapMarkers] Enabled") + " is false. Read the "
                     + "experimental warning first.",
                     "<b>Clan members not found</b>: type the clan name "
                     + "exactly, with underscores for spaces, or click it in "

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static Garrivo.Services.Guides.CommandRef;
 
 namespace Garrivo.Services.Guides;
 
@@ -20,7 +21,7 @@ internal static partial class Guides
                 "Events can <b>empower a faction</b> (stronger NPCs for a while), send <b>waves of enemies</b> at a spot, a region or a player, start a <b>revenge</b> hunt on one player, or unleash <b>undead hordes</b>: an apocalypse, an infestation that spreads with every kill, or a horde march on a destination.",
                 "It is a <b>server-side</b> mod. Garrivo is the client panel: live event board, notifications, and the admin tools.",
                 "The server's admin decides everything. Every event type starts <b>off</b>, and no event runs until an admin enables it.",
-                $"Players need no commands. Fight what appears. Type {agi(".nyar status")} to see what is running.");
+                $"Players need no commands. Fight what appears. Type {C(".nyar status")} to see what is running.");
         });
 
         g.Section("quickstart", true, s =>
@@ -29,7 +30,7 @@ internal static partial class Guides
                 "Open Garrivo's panel and pick the <b>Nyarlathotep</b> group. If it is greyed, see Troubleshooting.",
                 "Open <b>Live Events</b> and press <b>Refresh</b>. It lists the running events, their time left and wave countdowns. The <b>Regions</b> card shows which map regions have an event.",
                 "Open <b>Settings</b> (in the Nyarlathotep group) and choose your on-screen notices: <b>Event begins / ends</b>, <b>Wave warnings</b>, <b>Wave arrived</b>, <b>Kill switch</b> and <b>Login summary</b>. Press <b>Test</b> to see one.",
-                $"In chat, type {agi(".nyar status")} at any time. It lists each running event and its minutes left, or \"No active events.\"",
+                $"In chat, type {C(".nyar status")} at any time. It lists each running event and its minutes left, or \"No active events.\"",
                 $"When an event starts, its enemies appear near players or in its regions. Many hunt the nearest player. Kill them. Some events end early when every wave is defeated.",
                 $"When an event ends, its leftover enemies disappear after 30 seconds by default. A scoreboard line in chat may name the top players.")
              .Callout(CalloutKind.Note, "Admins: read the <b>Admin guide</b> section. Nothing runs until you switch a pillar on and enable an event.");
@@ -54,7 +55,7 @@ internal static partial class Guides
                 // Interval's 5-1440 minutes is 5 minutes to 24 hours. The same range is quoted for
                 // trigger.minMinutes and maxMinutes in the fields list.
                 d.Bullets(
-                    $"<b>Manual</b>: only an admin's {agi(".nyar event start <id>")}.",
+                    $"<b>Manual</b>: only an admin's {C(".nyar event start <id>")}.",
                     $"<b>Schedule</b>: chosen days (Sun to Sat) and times (HH:mm), server-local time.",
                     $"<b>GameTime</b>: at nightfall or at daybreak.",
                     $"<b>VBloodKilled</b>: when any V Blood dies, or one of up to 20 named ones.",
@@ -121,7 +122,7 @@ internal static partial class Guides
                 d.Bullets(
                     "<b>Wave list</b>: up to 10 waves, each with its own units. A later wave starts afterSeconds (10-3600) after the one before, or when the one before is cleared (whenCleared), whichever comes first. A wave with neither waits for a clear.",
                     "When the last wave is cleared and every wave was fought, the event ends at once (\"all waves defeated\").",
-                    $"<b>Scoreboard</b>: counts each kill of the event's units by a player (a familiar's or summon's kill counts for its player) and each player they kill. At the natural end, after all waves are defeated, or on {agi(".nyar event stop")}, chat shows the top 3 by kills (ties go to fewer deaths) and the totals. A purge, a restart, a fault or a pillar switched off shows nothing.",
+                    $"<b>Scoreboard</b>: counts each kill of the event's units by a player (a familiar's or summon's kill counts for its player) and each player they kill. At the natural end, after all waves are defeated, or on {C(".nyar event stop")}, chat shows the top 3 by kills (ties go to fewer deaths) and the totals. A purge, a restart, a fault or a pillar switched off shows nothing.",
                     "Admins are left off the scoreboard unless [Scoreboard] IncludeAdmins is true. Nothing is saved.",
                     "<b>Arena</b> (15-60 m): every 5 seconds, units more than 10 m past the edge are brought back near the centre.",
                     "<b>Growth</b>: wave n adds (n-1) times addUnits (0-10) to each count and (n-1) times addLevels (0-5) to each level.",
@@ -165,7 +166,7 @@ internal static partial class Guides
                 d.Bullets(
                     "<b>Bosses</b>: up to 3 boss entries (1-3 each) join the last wave. They must die for \"all waves defeated\". Players feed on their V Blood as usual.",
                     "Any wave can also bring its own bosses, fixed or rolled from a pool: at most 5 per wave.",
-                    "A V Blood spawned by an event or by " + agi(".nyar spawn") + " never starts a V Blood event.",
+                    "A V Blood spawned by an event or by " + C(".nyar spawn") + " never starts a V Blood event.",
                     "<b>Pools</b>: 1-8 named lists of 1-30 units. A unit entry like pool:troops:9 draws 9 at random. Each wave is rolled when it comes.",
                     "<b>Pursuit</b> (15-600 s, needs Hunt): once no player has stood in the arena or hunt range that long, the units chase the nearest player anywhere until the event ends. A castle and PvP combat stay a refuge.");
             });
@@ -182,7 +183,7 @@ internal static partial class Guides
                     "<b>Hordes</b> (1-10) rise at the hotspots on a timer and march on the <b>goal</b>. The last horde brings the bosses.",
                     "A horde stops and fights while a player stands within 60 m of its front, except close to the goal.",
                     "A horde reaching the goal loses the event (\"the goal has fallen\"). Destroying every horde wins it. Running out the clock survives it. Then the scoreboard.",
-                    $"Chat announces each horde rising (with its region), each quarter of its march, and each horde destroyed. {agi(".nyar status")} shows the horde, the march and the roamers.",
+                    $"Chat announces each horde rising (with its region), each quarter of its march, and each horde destroyed. {C(".nyar status")} shows the horde, the march and the roamers.",
                     "It is the only event that carries on after a restart. Progress is saved in state.json every minute (30 s while a horde marches).",
                     "A horde never passes [Limits] MaxUnitsPerWave (20). Raise it (up to 500) and MaxTrackedUnits with it for bigger hordes. A start the cfg trims says \"capped\".");
             });
@@ -229,13 +230,13 @@ internal static partial class Guides
             {
                 // StuckSeconds 90, SpawnStillSeconds 10 and StallMinutes 10 are the [UnitWatch]
                 // defaults. The 5 m, 10 m, 50 m and 100 m distances appear only in this text.
-                d.P("On by default for every event unit (never a " + agi(".nyar spawn") + " unit). A wave never hangs on one unit nobody can reach.")
+                d.P("On by default for every event unit (never a " + C(".nyar spawn") + " unit). A wave never hangs on one unit nobody can reach.")
                  .Bullets(
                     "A unit is stuck when, without fighting, it stood within 5 m for StuckSeconds (90) while trying to reach a player; or it is more than 10 m under the ground; or it has not moved SpawnStillSeconds (10) after being spawned, while targeting a player.",
                     "A stuck unit is moved, only while no player is within 100 m, to walkable ground at least 50 m from every player and outside castles.",
                     "After two failed tries it is removed. It counts as gone for its wave, so the next wave comes, but it gives no kill credit.",
                     "A wave the event waits on with no death and no fight for StallMinutes (10) sends its leftovers through the same tries.",
-                    $"Admins can force it at once with {agi(".nyar event unstick <id>")} or the <b>Unstick</b> button.");
+                    $"Admins can force it at once with {C(".nyar event unstick <id>")} or the <b>Unstick</b> button.");
             });
 
             s.Detail("Announcements and notifications", d =>
@@ -247,7 +248,7 @@ internal static partial class Guides
                     "<b>Wave warnings</b> (off by default): server-wide lines before each wave, 300, 60 and 10 seconds ahead by default. Only for events whose announce.warnings is true.",
                     "<b>Event banners</b> (off by default): server-wide lines when an event starts and ends, with the event's own text or a stock line.",
                     "<b>Daily banner</b> (off by default): once a day at 20:00, naming the scheduled events still due that day.",
-                    $"Admins can broadcast any line with {agi(".nyar announce <text>")}.",
+                    $"Admins can broadcast any line with {C(".nyar announce <text>")}.",
                     "Garrivo shows short on-screen notices copied from the server's live updates. Choose them in the Nyarlathotep <b>Settings</b> tab. Scoreboards, revenge warnings and admin broadcasts show in chat only.");
             });
         });
@@ -271,7 +272,7 @@ internal static partial class Guides
                  .Row("Admin: Kill Switch", $"<b>Purge…</b> (asks to confirm) ends every event and removes every unit. <b>Refresh</b> shows whether the purge cooldown is active.", ".nyar api purge, .nyar api purge confirm, .nyar api killswitch")
                  .Row("Nyarlathotep Guide", "This page.", null))
              .P($"Refresh buttons read data quietly. Action buttons on servers with api 4 or later (Nyarlathotep 0.5.2+) use the machine twins and show the result on the tab. On older servers they send the chat command and the reply shows in chat.")
-             .P($"The <b>Edit…</b> form reads {agi(".nyar event info <id>")} and sends one {agi(".nyar event set")} per changed field. Buttons like <b>Use where I stand</b> and <b>Goal here</b> send location here and action.goal here.");
+             .P($"The <b>Edit…</b> form reads {C(".nyar event info <id>")} and sends one {C(".nyar event set")} per changed field. Buttons like <b>Use where I stand</b> and <b>Goal here</b> send location here and action.goal here.");
         });
 
         g.Section("player", false, s =>
@@ -300,19 +301,19 @@ internal static partial class Guides
                  // the pillar switch and the enable step both have to come before status can show
                  // anything running. Reordering them would describe a path where nothing starts.
                  d.Steps(
-                     $"{agi(".nyar template list")}: see the 36 ready-made events.",
-                     $"{agi(".nyar template use undead-nightfall")}: copy one into events.json, disabled.",
-                     $"{agi(".nyar pillar empowerment on")}: switch its pillar on (saved to the cfg).",
-                     $"{agi(".nyar event enable undead-nightfall")}: arm it.",
-                     $"{agi(".nyar status")}: at the next nightfall the undead are empowered for 20 minutes, and this shows it running.")
-                  .P($"To test at once: {agi(".nyar event start undead-nightfall")}. If anything goes wrong, {agi(".nyar purge")} then {agi(".nyar purge confirm")} ends everything.");
+                     $"{C(".nyar template list")}: see the 36 ready-made events.",
+                     $"{C(".nyar template use undead-nightfall")}: copy one into events.json, disabled.",
+                     $"{C(".nyar pillar empowerment on")}: switch its pillar on (saved to the cfg).",
+                     $"{C(".nyar event enable undead-nightfall")}: arm it.",
+                     $"{C(".nyar status")}: at the next nightfall the undead are empowered for 20 minutes, and this shows it running.")
+                  .P($"To test at once: {C(".nyar event start undead-nightfall")}. If anything goes wrong, {C(".nyar purge")} then {C(".nyar purge confirm")} ends everything.");
              })
              .Detail("Event commands", d =>
              {
                  // Each Admin entry in this block is followed by the same Override text, and
                  // delete alone carries Destructive. Keep that pairing when adding a verb, so
                  // every command row is built the same way.
-                 d.P($"A value with spaces must be quoted, for example {agi(".nyar event set raid name \"Night raid\"")}. Every change is saved to events.json; one events.json.bak copy of the previous file is kept.")
+                 d.P($"A value with spaces must be quoted, for example {C(".nyar event set raid name \"Night raid\"")}. Every change is saved to events.json; one events.json.bak copy of the previous file is kept.")
                   .Commands("Events", c => c
                      .Admin($"nyar event", $".nyar event list [page]", $"Every definition, 10 per page: id, readiness, pillar, trigger, regions and RUNNING. " +
                          $"Readiness is ready, off (event), off (pillar), off (mod), off (purge), full (cap) or invalid: reason. " +
@@ -347,13 +348,13 @@ internal static partial class Guides
                  // The plain durationSeconds range 30-7200 runs from 30 seconds to 2 hours. Only
                  // the three apocalypse-type actions get the longer 600-604800 span stated
                  // alongside it.
-                 d.P($"Use {agi(".nyar event set <id> <field> <value>")}. Any field not listed here: edit events.json, then {agi(".nyar event reload")}. Most fields take none to remove them.")
+                 d.P($"Use {C(".nyar event set <id> <field> <value>")}. Any field not listed here: edit events.json, then {C(".nyar event reload")}. Most fields take none to remove them.")
                   .P("<b>Basics</b>")
                   .Bullets(
                      "name: 1-40 characters, no angle brackets.",
                      "durationSeconds: 30-7200 (an apocalypse, infestation or horde march 600-604800).",
                      "conditions.minPlayers 0-100; conditions.cooldownMinutes 0-10080; conditions.chancePercent 1-100.",
-                     $"location: here (stores your position as a Point), \"aroundplayer {agh("min")} {agh("max")}\" (10-60 and 15-80, min below max), or region.")
+                     $"location: here (stores your position as a Point), \"aroundplayer {A("min")} {A("max")}\" (10-60 and 15-80, min below max), or region.")
                   .P("<b>Trigger</b>")
                   .Bullets(
                      "trigger.type: Manual, Schedule, GameTime, VBloodKilled, Interval, RegionEntered, FactionKills or Revenge. Changing it writes defaults (Schedule Sat 20:00, GameTime night, VBloodKilled any, Interval 60-90, FactionKills Faction_Bandits 20 kills in 300 s).",
@@ -371,22 +372,22 @@ internal static partial class Guides
                   .Bullets(
                      "action.waves 1-10; action.intervalSeconds 10-600; action.radius 2-30.",
                      "action.units: 1-10 entries, comma separated, each CHAR_name or CHAR_name:count (count 1-500), or pool:name:count. A list with pools holds at most 500 units.",
-                     "action.units." + agh("n") + ".chance: 0.05-1.0.",
+                     "action.units." + A("n") + ".chance: 0.05-1.0.",
                      "action.modifiers.level 1-120; levelDelta -5 to 5; maxHealth, power, moveSpeed, attackSpeed 0.5-3.0.",
                      "action.loot, action.allowTerritory, action.scoreboard: true or false.",
-                     $"action.behaviour: none, \"hunt {agh("10-60")}\", or regionhunt.",
-                     $"action.fanOut: none, or \"{agh("2-10")} {agh("50-500")}\" (groups and spacing in metres).",
+                     $"action.behaviour: none, \"hunt {A("10-60")}\", or regionhunt.",
+                     $"action.fanOut: none, or \"{A("2-10")} {A("50-500")}\" (groups and spacing in metres).",
                      $"action.arena: 15-60 or none. action.winner: killdeath or none. action.regionLock: true, false or none. action.pursuit: 15-600 or none.",
                      "action.growth: none. action.growth.addUnits 0-10; addLevels 0-5; whenCleared true or false.",
                      $"action.bosses: CHAR_name:1-3, up to 3 entries, or pool:name:min-max (at most 5), or none.",
-                     $"action.pools." + agh("name") + ": a list of 1-30 units, +unit to add one, -unit to remove one, or none.")
+                     $"action.pools." + A("name") + ": a list of 1-30 units, +unit to add one, -unit to remove one, or none.")
                   .P("<b>Wave lists</b>")
                   .Bullets(
-                     "action.waveList." + agh("n") + ".units: as action.units. n may be one past the last wave to add a wave. waveList.1.units turns a units-form event into a list.",
-                     "action.waveList." + agh("n") + ".afterSeconds: 10-3600 or none. whenCleared: true or false.",
-                     "action.waveList." + agh("n") + ".units." + agh("m") + "." + agh("modifier") + ": a modifier for one entry.",
-                     "action.waveList." + agh("n") + ".bosses: unit:count or pool:name:min-max, or none.",
-                     "action.waveList." + agh("n") + " none: removes that wave.")
+                     "action.waveList." + A("n") + ".units: as action.units. n may be one past the last wave to add a wave. waveList.1.units turns a units-form event into a list.",
+                     "action.waveList." + A("n") + ".afterSeconds: 10-3600 or none. whenCleared: true or false.",
+                     "action.waveList." + A("n") + ".units." + A("m") + "." + A("modifier") + ": a modifier for one entry.",
+                     "action.waveList." + A("n") + ".bosses: unit:count or pool:name:min-max, or none.",
+                     "action.waveList." + A("n") + " none: removes that wave.")
                   .P("<b>Apocalypse</b>")
                   .Bullets(
                      "action.goal here: the goal is where you stand. action.goal.radius 10-100; action.goal.name 1-32 characters.",
@@ -430,7 +431,7 @@ internal static partial class Guides
                      "<b>Timed</b>: spider-swarm-timed, graveyard-waves-timed, militia-muster-timed, silverlight-crusade-timed, legion-incursion-timed, gloomrot-assault-timed, cursed-night-timed. Fixed 75 s beat, pursuit after 60 s.",
                      "<b>Onslaught</b>: spider-onslaught, undead-onslaught, militia-onslaught, silverlight-onslaught, legion-onslaught, gloomrot-onslaught, cursed-onslaught. Waves rolled from pools, V Bloods mid-run and at the end.",
                      "<b>Undead hordes</b> (Garrivo groups these together): zombie-apocalypse (hordes march on where the admin stood), undead-infestation (the dead rise at the natives' origins and spread with every kill) and undead-horde-march (one horde marches from the natives' hotspot on where the admin stood, then infests it). Only one runs at a time, and the cfg caps their size.")
-                  .P($"Templates that spawn around the admin or use an arena are started where you stand with {agi(".nyar event start <id>")}.");
+                  .P($"Templates that spawn around the admin or use an arena are started where you stand with {C(".nyar event start <id>")}.");
              })
              .Commands("Pillars", c => c
                  .Admin("nyar pillar", ".nyar pillar list", $"Each pillar on or off, with its cfg key.")
@@ -484,7 +485,7 @@ internal static partial class Guides
                  // Individual sections (destination waves, pursuit, region hunt, revenge) each
                  // quote a subset. A rule changed in one place should be checked against this
                  // paragraph.
-                 d.P($"BepInEx/config/Nyarlathotep/events.json holds every definition: SchemaVersion 1 and an events list, at most 200 events and 1 MB. Edit it, then {agi(".nyar event reload")}. A bad entry is disabled with a log line naming the event and the reason.")
+                 d.P($"BepInEx/config/Nyarlathotep/events.json holds every definition: SchemaVersion 1 and an events list, at most 200 events and 1 MB. Edit it, then {C(".nyar event reload")}. A bad entry is disabled with a log line naming the event and the reason.")
                   .Bullets(
                      "<b>Event keys</b>: id, name, enabled, pillar, trigger, conditions, durationSeconds, action, announce.",
                      "<b>announce</b>: start and end hold 0-5 lines of 1-200 characters. Placeholders: {faction}, {minutes}, {event}, {zone}, {wave}, {waves}, {region}. warnings is true or false.",
@@ -513,7 +514,7 @@ internal static partial class Guides
             // paragraph: pillar rows are "live", everything read at startup is "restart". The
             // reserved stats rows pass null because they have no effect yet.
             s.P("Settings live in BepInEx/config/jalnonix.Nyarlathotep.cfg on the server. Event definitions live in BepInEx/config/Nyarlathotep/events.json, with an events.json.bak copy and a state.json for timers and the apocalypse.")
-             .P($"<b>Live vs restart.</b> Pillars change live with {agi(".nyar pillar")} or the Admin: Pillars tab. Limits, WarningOffsets and DailyBannerTime are read once at startup. The server does not watch the cfg file, so other hand edits take effect at the next restart. A {agi(".nyar pillar")} command also re-reads the whole file.")
+             .P($"<b>Live vs restart.</b> Pillars change live with {C(".nyar pillar")} or the Admin: Pillars tab. Limits, WarningOffsets and DailyBannerTime are read once at startup. The server does not watch the cfg file, so other hand edits take effect at the next restart. A {C(".nyar pillar")} command also re-reads the whole file.")
              .P("Out-of-range limits are clamped at load, with a log line.")
              .Settings("General and pillars", "BepInEx/config/jalnonix.Nyarlathotep.cfg", t => t
                  .Row("General", "Enabled", "true", "Master switch. When false, no events run and no units are spawned.", "restart")
@@ -524,14 +525,14 @@ internal static partial class Guides
                  .Row("Pillars", "SiegeWaves", "false", "Planned pillar. No event type uses it yet.", "live"))
              .Detail("[Limits]", d => d.Settings("Limits", "BepInEx/config/jalnonix.Nyarlathotep.cfg", t => t
                  .Row("Limits", "MaxTrackedUnits", "150", "Most mod units alive at once across all events, 1-500. New spawns past it are skipped. Above 150 is best effort for server load.", "restart")
-                 .Row("Limits", "MaxUnitsPerWave", "20", "Most units in one wave or horde, 1-500. Also caps the count of " + agi(".nyar spawn") + ".", "restart")
+                 .Row("Limits", "MaxUnitsPerWave", "20", "Most units in one wave or horde, 1-500. Also caps the count of " + C(".nyar spawn") + ".", "restart")
                  .Row("Limits", "MaxConcurrentEvents", "3", "Events running at once, 1-10.", "restart")
                  .Row("Limits", "MaxSpawnsPerTick", "10", "Units spawned per server tick, 1-40. A bigger wave spreads over the next ticks.", "restart")
                  .Row("Limits", "MaxDespawnsPerTick", "5", "Units removed per server tick, 1-40.", "restart")
                  .Row("Limits", "EmpowerBatchPerTick", "200", "Empowerment buffs applied or removed per server tick, 50-1000.", "restart")
                  .Row("Limits", "GraceSeconds", "30", "Seconds an event's units outlive its end, 0-600.", "restart")
                  .Row("Limits", "PurgeCooldownSeconds", "60", "Seconds after a purge during which no event starts and nothing spawns, 0-3600.", "restart")
-                 .Row("Limits", "ManualSpawnLifetimeSeconds", "300", "Lifetime of a " + agi(".nyar spawn") + " unit, 30-3600.", "restart")))
+                 .Row("Limits", "ManualSpawnLifetimeSeconds", "300", "Lifetime of a " + C(".nyar spawn") + " unit, 30-3600.", "restart")))
              .Detail("[Announcements]", d => d.Settings("Announcements", "BepInEx/config/jalnonix.Nyarlathotep.cfg", t => t
                  .Row("Announcements", "LoginEventNotice", "true", "A private line 10 s after login naming the running events and their time left. Garrivo's own Login summary notice may show as well.", "restart")
                  .Row("Announcements", "WaveWarnings", "false", "Server-wide warnings before each wave, for events with announce.warnings true.", "restart")
@@ -544,7 +545,7 @@ internal static partial class Guides
                  .Row("Announcements", "ShareCooldownSeconds", "300", "Reserved: seconds between two shares by one player, 10-86400.", null)
                  .Row("Announcements", "ShareMaxPerMinute", "3", "Reserved: most shares the server passes per minute, 1-20.", null)))
              .Detail("[UnitWatch] and [Scoreboard]", d => d.Settings("Unit watch and scoreboard", "BepInEx/config/jalnonix.Nyarlathotep.cfg", t => t
-                 .Row("UnitWatch", "Enabled", "true", "Stuck event units are moved back unseen, then removed after two failed tries. False also refuses " + agi(".nyar event unstick") + ".", "restart")
+                 .Row("UnitWatch", "Enabled", "true", "Stuck event units are moved back unseen, then removed after two failed tries. False also refuses " + C(".nyar event unstick") + ".", "restart")
                  .Row("UnitWatch", "StuckSeconds", "90", "Seconds a unit trying to reach a player may stand still before it is stuck, 30-600.", "restart")
                  .Row("UnitWatch", "StallMinutes", "10", "Minutes with no death and no fight before a waited-on wave's leftovers count as stuck, 0-60. 0 turns it off.", "restart")
                  .Row("UnitWatch", "SpawnStillSeconds", "10", "Seconds after a spawn or landing within which a unit targeting a player must move, 5-60.", "restart")
@@ -584,12 +585,12 @@ internal static partial class Guides
             s.Detail("Test builds (rc)", d => d.P("A version like 0.13.0-rc.1 is a test build, not a release. Expect rough edges and report problems with diagnostics on."));
 
             s.Detail("An event never starts", d => d.Bullets(
-                $"Run {agi(".nyar event list")}. The readiness column says why: off (event) means disabled, off (pillar) means its pillar is off, off (mod) means General.Enabled is false, off (purge) means the purge cooldown is running, full (cap) means MaxConcurrentEvents is reached, invalid gives the reason.",
+                $"Run {C(".nyar event list")}. The readiness column says why: off (event) means disabled, off (pillar) means its pillar is off, off (mod) means General.Enabled is false, off (purge) means the purge cooldown is running, full (cap) means MaxConcurrentEvents is reached, invalid gives the reason.",
                 "Conditions (players online, cooldown, chance, time window) can hold back automatic starts. A regional trigger needs a player in its regions.",
                 "Waves never spawn in castle territory unless allowTerritory is set."));
 
             s.Detail("\"command not found\" or no reply", d => d.Bullets(
-                "Replies to sent commands show in chat. \"command not found\" means the server lacks that command: an older Nyarlathotep, a planned feature (stats, top, zone), or a typo. Type " + agi(".nyar") + " to list the real commands.",
+                "Replies to sent commands show in chat. \"command not found\" means the server lacks that command: an older Nyarlathotep, a planned feature (stats, top, zone), or a typo. Type " + C(".nyar") + " to list the real commands.",
                 "Admin commands answer only admins. Run adminauth first.",
                 "\"still loading\" means the server's world is not ready yet. Wait and retry.",
                 "No reply at all: Garrivo may hide the line. Turn on <b>Settings and Help → Chat & Diagnostics → Show everything</b>."));

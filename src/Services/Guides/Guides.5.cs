@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static Garrivo.Services.Guides.CommandRef;
 
 namespace Garrivo.Services.Guides;
 
@@ -22,9 +23,9 @@ internal static partial class Guides
             "kindredcommands",
             "kindredlogistics");
 
-        // The opening section is the only one built with heading set to true. The others pass
+        // The opening section is the only one built with open set to true. The others pass
         // false, so keep that flag as it is if sections are reordered.
-        b.Section("what", heading: true, s =>
+        b.Section("what", open: true, s =>
         {
             s.Bullets(
                 "<b>KindredCommands</b> adds server-admin chat commands: god mode and boosts, spawning, teleporting, clans, castles, regions, bosses, soul shards, dropped items, servants, prisoners and timed announcements. A few commands are open to every player, such as <b>.afk</b>, <b>.ping</b>, <b>.time</b> and <b>.staff</b>.",
@@ -44,7 +45,7 @@ internal static partial class Guides
                     "<b>KindredCommands/autoadmin.txt</b>: SteamIDs that are adminauthed automatically on login (set with <b>.autoadminauth</b>).",
                     "<b>KindredCommands/nospawn.json</b>: units banned from spawning (<b>.spawnban</b>). Delete a line here to lift a ban; there is no unban command.",
                     "<b>KindredCommands/announcements.json</b>, <b>boss.json</b>, <b>regions.json</b> and <b>maxLevels.json</b>: announcements, locked bosses, locked/gated regions with bans and allow-lists, and each player's highest level (used by region gates).",
-                    "<b>KindredCommands/audit-" + Mono("<date>") + ".csv</b>: a log of every chat command used, one file per server start.",
+                    "<b>KindredCommands/audit-" + C("<date>") + ".csv</b>: a log of every chat command used, one file per server start.",
                     "<b>KindredLogistics/playerSettings.json</b>: each player's personal toggles plus the server-wide toggles.");
                 // This is the only place the guide says that hand edits need the server stopped.
                 // The troubleshooting rows that point at nospawn.json depend on this warning.
@@ -52,7 +53,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("tabs", heading: false, s =>
+        b.Section("tabs", open: false, s =>
         {
             // This sentence says that every tab control sends a chat command and that no live
             // state is shown. If a tab ever reads data back, this sentence and the greyed-out
@@ -95,23 +96,23 @@ internal static partial class Guides
             // under Garrivo's tabs".
             s.Callout(CalloutKind.Note,
                 "Every admin form needs a player name where it asks for one. To target yourself, type your own name." +
-                "<br>• KindredCommands 2.5.8 itself disables " + Mono(".showhair") + ", " + Mono(".unbindall") + ", " + Mono(".wipe") + ", " + Mono(".commencewipe") + ", " + Mono(".cancelwipe") + " and " + Mono(".clan fix") + " (they are commented out in its source), so Garrivo has no buttons for them and typing them in chat does nothing." +
+                "<br>• KindredCommands 2.5.8 itself disables " + C(".showhair") + ", " + C(".unbindall") + ", " + C(".wipe") + ", " + C(".commencewipe") + ", " + C(".cancelwipe") + " and " + C(".clan fix") + " (they are commented out in its source), so Garrivo has no buttons for them and typing them in chat does nothing." +
                 "<br>• Names with spaces, such as an announcement message or a clan name, are sent in quotes for you. A value with a double quote or a backslash is refused.");
             // The same fact is repeated on the boss list row in the player commands. Keep the two
             // in agreement.
             s.P("<b>Boss List</b> (on <b>Commands</b>) and <b>List Locked Bosses</b> (on <b>Admin: World</b>) list only the bosses an admin has locked, not every boss. Use <b>.search npc</b> to find boss prefab names.");
         });
 
-        b.Section("commands", heading: false, s =>
+        b.Section("commands", open: false, s =>
         {
             // Ph marks a required placeholder, and Mono with brackets marks an optional one. Every
             // usage string below follows this rule, so a required argument is written as <x> and
             // an optional one as [x].
-            s.P("How to read a row: " + Ph("x") + " is required, " + Mono("[x]") + " is optional. A " + Ph("player") + " argument takes a character name (not case-sensitive) or a SteamID64. Where a player argument is optional, leaving it out targets you. Put names with spaces in straight double quotes; quotes pasted from outside the game are not recognised.");
+            s.P("How to read a row: " + A("x") + " is required, " + C("[x]") + " is optional. A " + A("player") + " argument takes a character name (not case-sensitive) or a SteamID64. Where a player argument is optional, leaving it out targets you. Put names with spaces in straight double quotes; quotes pasted from outside the game are not recognised.");
             // The [denied] reply quoted here also titles a troubleshooting entry. Rename both
             // together.
             s.Callout(CalloutKind.AdminOnly,
-                "Admin rows need you on the server's admin list and authed with <b>adminauth</b> in the F1 console. Otherwise the server replies " + Mono("[denied]") + ".");
+                "Admin rows need you on the server's admin list and authed with <b>adminauth</b> in the F1 console. Otherwise the server replies " + C("[denied]") + ".");
 
             s.Detail("Logistics: stash and find (players)", d =>
             {
@@ -127,9 +128,9 @@ internal static partial class Guides
                     // adds alternate spellings, Destructive flags a row that cannot be undone, and
                     // Override adds a note next to the usage.
                     c.Player("stash", ".stash", "Sends every item in your inventory except the hotbar to the chests in your territory.");
-                    c.Player("pull", ".pull <item> [quantity]", "Takes an item out of your territory's chests into your inventory. " + Ph("quantity") + " defaults to 1. Fails with \"Pulling is globally disabled\" if an admin turned pull off.");
+                    c.Player("pull", ".pull <item> [quantity]", "Takes an item out of your territory's chests into your inventory. " + A("quantity") + " defaults to 1. Fails with \"Pulling is globally disabled\" if an admin turned pull off.");
                     c.Player("finditem", ".fi <item>", "Lists the chests in your territory that hold the item.").Also(".finditem <item>");
-                    c.Player("findchest", ".fc <name>", "Lists the chests whose name contains the text, for example " + Mono(".fc salvage") + ".").Also(".findchest <name>");
+                    c.Player("findchest", ".fc <name>", "Lists the chests whose name contains the text, for example " + C(".fc salvage") + ".").Also(".findchest <name>");
                 });
             });
 
@@ -185,7 +186,7 @@ internal static partial class Guides
             {
                 d.Commands("Admin tools", "kindredlogistics", c =>
                 {
-                    c.Admin("adminstash", ".adminstash <item> [quantity]", "Creates items and stashes them into the chests of the territory you stand in. " + Ph("quantity") + " defaults to 1.");
+                    c.Admin("adminstash", ".adminstash <item> [quantity]", "Creates items and stashes them into the chests of the territory you stand in. " + A("quantity") + " defaults to 1.");
                     // This is marked Destructive because emptying trash chests cannot be
                     // recovered. The preconditions listed are the ones the reply enforces.
                     c.Admin("emptytrash", ".emptytrash", "Deletes everything in every chest named \"trash\" in the territory you stand in. You must be allied with its heart, alive, out of PvP combat, and the castle must not be under attack. The items cannot be recovered.").Destructive();
@@ -207,7 +208,7 @@ internal static partial class Guides
                     c.Player("openplots", ".op", "Counts open and decaying castle plots in each region.").Also(".openplots");
                     // The clan list takes a page number and starts at 1. The Commands tab pager
                     // sends this form.
-                    c.Player("clan list", ".clan list [page]", "Lists clans on the server, newest first. " + Ph("page") + " defaults to 1.").Also(".c l [page]");
+                    c.Player("clan list", ".clan list [page]", "Lists clans on the server, newest first. " + A("page") + " defaults to 1.").Also(".c l [page]");
                     c.Player("clan members", ".clan members <clanName>", "Lists a clan's members and their roles.").Also(".c m <clanName>");
                     c.Player("boss list", ".boss list", "Lists the bosses an admin has locked.").Also(".boss ls");
                     c.Player("region list", ".region list", "Lists locked and gated regions with their level gates.");
@@ -259,10 +260,10 @@ internal static partial class Guides
                     // (10, 10000, 100000, 15, 10). If a default changes, update both places.
                     c.Admin("god", ".god [player]", "Gives every boost at once: attack speed 10, damage 10000, health 100000, speed 15, yield 10, bat vision, no aggro, no blood drain, no cooldowns, no durability loss, immaterial, invincible and shrouded.");
                     c.Admin("mortal", ".mortal [player]", "Removes god mode and every boost.");
-                    c.Admin("spectate", ".spectate [player] [returnToStart]", "Toggles invisible observer mode. When turned off with " + Ph("returnToStart") + " true (the default) the player goes back to where they started.");
+                    c.Admin("spectate", ".spectate [player] [returnToStart]", "Toggles invisible observer mode. When turned off with " + A("returnToStart") + " true (the default) the player goes back to where they started.");
                     // The duration encoding is 0 for the buff's normal length, -1 for permanent,
                     // and any other number for seconds. For example, 30 lasts 30 seconds.
-                    c.Admin("buff", ".buff <buff> [player] [duration] [immortal]", "Applies a buff by name or PrefabGUID. " + Ph("duration") + ": 0 = the buff's normal length (default), -1 = permanent, otherwise seconds. " + Ph("immortal") + " true keeps it through death. Some buffs break things; test first.");
+                    c.Admin("buff", ".buff <buff> [player] [duration] [immortal]", "Applies a buff by name or PrefabGUID. " + A("duration") + ": 0 = the buff's normal length (default), -1 = permanent, otherwise seconds. " + A("immortal") + " true keeps it through death. Some buffs break things; test first.");
                     c.Admin("debuff", ".debuff <buff> [player]", "Removes a buff by name or PrefabGUID.");
                     c.Admin("listbuffs", ".listbuffs [player]", "Lists every buff on the player.");
                     c.Admin("resetcooldown", ".cd [player]", "Resets all ability and skill cooldowns.").Also(".resetcooldown [player]");
@@ -271,7 +272,7 @@ internal static partial class Guides
                     c.Admin("killplayer", ".killplayer <player>", "Kills the player at once.").Destructive();
                     c.Admin("staydown", ".staydown <player>", "Downs the player; respawning does not get them up until someone revives them.");
                     c.Admin("playerheartcount", ".playerheartcount <amount> <player>", "Sets how many castle hearts the game thinks the player has. It corrects itself when they place a heart.");
-                    c.Admin("teleport", ".teleport <x> <y> <z> [player]", "Teleports to world coordinates (" + Ph("y") + " is height). Get coordinates from .whereami.");
+                    c.Admin("teleport", ".teleport <x> <y> <z> [player]", "Teleports to world coordinates (" + A("y") + " is height). Get coordinates from .whereami.");
                 });
             });
 
@@ -332,11 +333,11 @@ internal static partial class Guides
             {
                 d.Commands("Items and blood potions", c =>
                 {
-                    c.Admin("give", ".give <item> [quantity]", "Gives you an item by prefab name or PrefabGUID. " + Ph("quantity") + " defaults to 1.").Also(".g <item> [quantity]");
+                    c.Admin("give", ".give <item> [quantity]", "Gives you an item by prefab name or PrefabGUID. " + A("quantity") + " defaults to 1.").Also(".g <item> [quantity]");
                     // Quality runs from 0 to 100. For example, ".bp Warrior 50 2" gives two
                     // Warrior potions at quality 50.
-                    c.Admin("bloodpotion", ".bp [type] [quality] [quantity]", "Gives Blood Merlot. " + Ph("type") + " is a blood type (Frailed, Creature, Warrior, Rogue, Brute, Scholar, Worker, Mutant, Draculin, Corrupted…; default Frailed), " + Ph("quality") + " 0-100 (default 100).").Also(".bloodpotion [type] [quality] [quantity]");
-                    c.Admin("bloodpotionmix", ".bpm [primaryType] [primaryQuality] [secondaryType] [secondaryQuality] [secondaryTrait] [quantity]", "Gives Blood Merlot with a secondary blood type. " + Ph("secondaryTrait") + " picks trait option 1-3.").Also(".bloodpotionmix ...");
+                    c.Admin("bloodpotion", ".bp [type] [quality] [quantity]", "Gives Blood Merlot. " + A("type") + " is a blood type (Frailed, Creature, Warrior, Rogue, Brute, Scholar, Worker, Mutant, Draculin, Corrupted…; default Frailed), " + A("quality") + " 0-100 (default 100).").Also(".bloodpotion [type] [quality] [quantity]");
+                    c.Admin("bloodpotionmix", ".bpm [primaryType] [primaryQuality] [secondaryType] [secondaryQuality] [secondaryTrait] [quantity]", "Gives Blood Merlot with a secondary blood type. " + A("secondaryTrait") + " picks trait option 1-3.").Also(".bloodpotionmix ...");
                 });
 
                 d.Commands("Search (.search)", c =>
@@ -354,7 +355,7 @@ internal static partial class Guides
 
             s.Detail("Gear and soul shards (.gear)", d =>
             {
-                d.P("Shard types for " + Ph("shardType") + ": TheMonster (or Adam), Solarus, WingedHorror, Megara, Dracula, or All.");
+                d.P("Shard types for " + A("shardType") + ": TheMonster (or Adam), Solarus, WingedHorror, Megara, Dracula, or All.");
 
                 d.Commands("Gear", c =>
                 {
@@ -370,10 +371,10 @@ internal static partial class Guides
                     c.Admin("gear togglesoulsharddropmanagement", ".gear tssdm", "Toggles KindredCommands' soul shard drop management (the limits below).").Also(".gear togglesoulsharddropmanagement");
                     // The limit applies per shard type. Leaving out the type sets every type, the
                     // same as passing All.
-                    c.Admin("gear soulshardlimit", ".gear ssl <limit> [shardType]", "Sets how many of a shard may exist before its boss stops dropping new ones (when relics are unique). Leave " + Ph("shardType") + " out to set all.").Also(".gear soulshardlimit");
+                    c.Admin("gear soulshardlimit", ".gear ssl <limit> [shardType]", "Sets how many of a shard may exist before its boss stops dropping new ones (when relics are unique). Leave " + A("shardType") + " out to set all.").Also(".gear soulshardlimit");
                     c.Admin("gear soulshardflight", ".gear ssf", "Toggles whether carrying a soul shard blocks bat flight.").Also(".gear soulshardflight");
                     c.Admin("gear soulsharddurability", ".gear ssd <durability> [player]", "Sets the durability of every shard in the player's inventory.").Also(".gear soulsharddurability");
-                    c.Admin("gear soulsharddurabilitytime", ".gear ssdt [seconds]", "Sets how many seconds shards last before breaking. Leave " + Ph("seconds") + " out to restore the game default.").Also(".gear soulsharddurabilitytime");
+                    c.Admin("gear soulsharddurabilitytime", ".gear ssdt [seconds]", "Sets how many seconds shards last before breaking. Leave " + A("seconds") + " out to restore the game default.").Also(".gear soulsharddurabilitytime");
                     c.Admin("gear destroyallshards", ".gear destroyallshards", "Destroys every soul shard: equipped, in inventories and chests, on the ground and on pedestals. Cannot be undone.").Destructive();
                 });
             });
@@ -405,19 +406,19 @@ internal static partial class Guides
 
                 d.Commands("Spawning", c =>
                 {
-                    c.Admin("spawnnpc", ".spwn <character> [count] [level]", "Spawns units at your position. " + Ph("count") + " defaults to 1; " + Ph("level") + " -1 keeps the unit's own level.").Also(".spawnnpc <character> [count] [level]");
+                    c.Admin("spawnnpc", ".spwn <character> [count] [level]", "Spawns units at your position. " + A("count") + " defaults to 1; " + A("level") + " -1 keeps the unit's own level.").Also(".spawnnpc <character> [count] [level]");
                     // The positional defaults are quality 0, consumable true and duration -1,
                     // where -1 means the unit lasts until killed. Later arguments can only be
                     // given if the earlier ones are given too.
                     c.Admin("customspawn", ".cspwn <unit> [type] [quality] [consumable] [duration] [level]", "Spawns a unit at your position with a set blood type, quality 0-100 (default 0), whether it can be fed on (default true), lifetime in seconds (-1, the default, lasts until killed) and level.").Also(".customspawn ...");
-                    c.Admin("customspawnat", ".cspwnat <unit> <x> <y> <z> [type] [quality] [consumable] [duration] [level]", "Same as .customspawn at world coordinates; " + Ph("y") + " is height.").Also(".customspawnat ...");
+                    c.Admin("customspawnat", ".cspwnat <unit> <x> <y> <z> [type] [quality] [consumable] [duration] [level]", "Same as .customspawn at world coordinates; " + A("y") + " is height.").Also(".customspawnat ...");
                     // The radius defaults to 25. This is marked Destructive because it kills every
                     // matching unit within that radius.
                     c.Admin("despawnnpc", ".dspwn <character> [radius]", "Kills every unit of that type within the radius (default 25). Expensive; use sparingly.").Also(".despawnnpc <character> [radius]").Destructive();
                     // The spawnban row has no undo command. Lifting a ban means editing
                     // nospawn.json, which the opening file list also says.
                     c.Admin("spawnban", ".spawnban <character> <reason>", "Bans a unit from .spawnnpc and .customspawn. Remove the ban by deleting its line in nospawn.json.");
-                    c.Admin("spawnhorse", ".sh <speed> <acceleration> <rotation> [num]", "Spawns horses near you with the given stats. " + Ph("num") + " defaults to 1.").Also(".spawnhorse <speed> <acceleration> <rotation> [num]");
+                    c.Admin("spawnhorse", ".sh <speed> <acceleration> <rotation> [num]", "Spawns horses near you with the given stats. " + A("num") + " defaults to 1.").Also(".spawnhorse <speed> <acceleration> <rotation> [num]");
                     c.Admin("teleporthorse", ".teleporthorse [radius]", "Pulls tamed horses within the radius (default 5) to you, for stuck or desynced horses.");
                 });
             });
@@ -442,13 +443,13 @@ internal static partial class Guides
             {
                 // The lock and list commands share the short form "l", and the number of arguments
                 // decides which one runs. That is why the lock row has no Also alias.
-                d.P("Region names: start, farbane, dunley, cursed, hallowed, silverlight, gloomrot south, gloomrot north, mortium. Players already inside a region are not removed, but cannot come back once they leave. <b>lock</b> and <b>list</b> share the short form <b>l</b>: " + Mono(".region l") + " alone lists, " + Mono(".region l dunley") + " locks. <b>.region list</b> is in the player commands.");
+                d.P("Region names: start, farbane, dunley, cursed, hallowed, silverlight, gloomrot south, gloomrot north, mortium. Players already inside a region are not removed, but cannot come back once they leave. <b>lock</b> and <b>list</b> share the short form <b>l</b>: " + C(".region l") + " alone lists, " + C(".region l dunley") + " locks. <b>.region list</b> is in the player commands.");
 
                 d.Commands("Regions", c =>
                 {
                     c.Admin("region lock", ".region lock <region>", "Stops anyone entering the region.");
                     c.Admin("region unlock", ".region unlock <region>", "Opens a locked region.").Also(".region ul <region>");
-                    c.Admin("region gate", ".region gate <region> <level>", "Stops players whose highest-ever level is below " + Ph("level") + " from entering.").Also(".region g <region> <level>");
+                    c.Admin("region gate", ".region gate <region> <level>", "Stops players whose highest-ever level is below " + A("level") + " from entering.").Also(".region g <region> <level>");
                     c.Admin("region ungate", ".region ungate <region>", "Removes a level gate.").Also(".region ug <region>");
                     c.Admin("region allow", ".region allow <player>", "Lets the player enter every locked or gated region.").Also(".region a <player>");
                     c.Admin("region remove", ".region remove <player>", "Takes the player off the allow list.").Also(".region r <player>");
@@ -515,13 +516,13 @@ internal static partial class Guides
 
             s.Detail("Prisoners (.prisoner)", d =>
             {
-                d.P("Feed names for " + Ph("feed") + ": Blood Snapper, Corrupted Fish, Fat Goby, Fierce Stinger, Golden River Bass, Rainbow Trout, Rat, Sage Fish, Swamp Dweller, Twilight Snapper (part of a name is enough). Changes are saved in settings.json.");
+                d.P("Feed names for " + A("feed") + ": Blood Snapper, Corrupted Fish, Fat Goby, Fierce Stinger, Golden River Bass, Rainbow Trout, Rat, Sage Fish, Swamp Dweller, Twilight Snapper (part of a name is enough). Changes are saved in settings.json.");
 
                 d.Commands("Prisoners", c =>
                 {
                     // Chance, min and max are all percentages. In the example 50 10 30, there is a
                     // 50% mutation chance and a blood quality gain of 10 to 30%.
-                    c.Admin("prisoner gruel", ".prisoner gruel <chance> <min> <max>", "Sets gruel's mutation chance and blood quality gain range, all in percent. Example: " + Mono(".prisoner gruel 50 10 30") + ".");
+                    c.Admin("prisoner gruel", ".prisoner gruel <chance> <min> <max>", "Sets gruel's mutation chance and blood quality gain range, all in percent. Example: " + C(".prisoner gruel 50 10 30") + ".");
                     c.Admin("prisoner grueltransform", ".prisoner grueltransform <prefab>", "Sets the unit a mutated prisoner turns into.");
                     c.Admin("prisoner gruelsettings", ".prisoner gruelsettings", "Shows the current gruel settings.");
                     c.Admin("prisoner feed", ".prisoner feed <feed> <healthChangeMin> <healthChangeMax> <miseryChangeMin> <miseryChangeMax> <bloodQualityChangeMin> <bloodQualityChangeMax>", "Sets how a feed item changes a prisoner's health, misery and blood quality.");
@@ -536,7 +537,7 @@ internal static partial class Guides
                 {
                     // The time uses the server clock in 12-hour form, such as 12:00AM. Multi-word
                     // messages must be quoted, and the panel adds the quotes itself.
-                    c.Admin("announce add", ".announce add <name> <message> <time> [oneTime]", "Broadcasts " + Ph("message") + " at a server time such as 12:00AM. Repeats daily unless " + Ph("oneTime") + " is true; one-time messages can also name a date. Quote multi-word messages.").Also(".announce a");
+                    c.Admin("announce add", ".announce add <name> <message> <time> [oneTime]", "Broadcasts " + A("message") + " at a server time such as 12:00AM. Repeats daily unless " + A("oneTime") + " is true; one-time messages can also name a date. Quote multi-word messages.").Also(".announce a");
                     c.Admin("announce change", ".announce change <name> <message> <time> [oneTime]", "Replaces an existing announcement.").Also(".announce c");
                     c.Admin("announce list", ".announce list", "Lists announcements, soonest first.").Also(".announce l");
                     c.Admin("announce remove", ".announce remove <name>", "Deletes an announcement.").Also(".announce r").Destructive();
@@ -559,7 +560,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("trouble", heading: false, s =>
+        b.Section("trouble", open: false, s =>
         {
             s.Detail("The Kindred tabs are greyed out", d =>
             {
@@ -611,7 +612,7 @@ internal static partial class Guides
             {
                 // This entry handles command clashes with other mods. The ".1" form picks the
                 // first match from the reply.
-                d.P("Another server mod uses the same command or short form. The reply lists the matches; type the number it shows, such as " + Mono(".1") + ", or use the full command name.");
+                d.P("Another server mod uses the same command or short form. The reply lists the matches; type the number it shows, such as " + C(".1") + ", or use the full command name.");
             });
         });
 

@@ -23,11 +23,13 @@ internal static partial class Guides
         var b = new GuideBuilder(
             id: "vrisingbasics",
             title: "V Rising Basics",
-            purpose: "The base game in plain language, and what each server mod changes.");
+            purpose: "The base game in plain language, and what each server mod changes.",
+            checkedAgainst: null,
+            kind: GuideKind.General);
 
         // --- the game, in brief --------------------------------------------------------------
 
-        b.Section("v-rising-how-game-works", "V Rising — how the game works", open: true, body: s =>
+        b.Section("v-rising-how-game-works", "V Rising — how the game works", open: true, fill: s =>
         {
             // Mod and feature names in these strings carry no '<', so they need no GuideText
             // escaping to pass Lint.
@@ -36,7 +38,7 @@ internal static partial class Guides
             s.Callout(CalloutKind.Note, "Heads-up: Stunlock patch the game over time and most servers tweak their settings, so treat the numbers below as defaults/typical values. When something seems off for your server, ask your admin or check the official wiki on the Game Guide tab.");
         });
 
-        b.Section("blood-sunlight-staying", "Blood, sunlight, and staying alive", open: true, body: s =>
+        b.Section("blood-sunlight-staying", "Blood, sunlight, and staying alive", open: true, fill: s =>
         {
             s.P("You are a vampire. Two things matter from minute one: blood keeps you powered, and the sun kills you. Daylight burns you fast in the open — travel in shade, under cover, or via the world's shadow paths, and build a roof over your base early. Garlic exposure, holy ground, and silver all hurt vampires too (see Map, travel & vampire weaknesses, below).");
             // Details blocks describe the base game; the "With the mods" blocks that follow keep
@@ -56,7 +58,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("gear-level-level", "Gear Level is your \"level\"", open: true, body: s =>
+        b.Section("gear-level-level", "Gear Level is your \"level\"", open: true, fill: s =>
         {
             s.P("Vanilla V Rising has NO experience bar or character levels. Your power is your GEAR LEVEL — a single number computed from the tier of your equipped weapon, armor, and the spells/jewels you have slotted. Better gear = higher gear level = you hit harder and take less from same-level enemies.");
             s.P("Every enemy and boss has a level too. Fighting something far above your gear level means your hits are heavily reduced and theirs are amplified — so the loop is: beat content near your level, craft the better gear it unlocks, raise your gear level, move to the next tier.");
@@ -74,7 +76,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("v-bloods-backbone-of", "V Bloods: the backbone of progress", open: true, body: s =>
+        b.Section("v-bloods-backbone-of", "V Bloods: the backbone of progress", open: true, fill: s =>
         {
             s.P("V Bloods are special named bosses scattered across the world, each at a set level. Defeating one lets you consume its powerful blood, which permanently UNLOCKS rewards: new spells, weapon abilities, crafting recipes, structures, and travel powers. You hunt them roughly in level order.");
             s.P("Use the in-game Blood Altar to track and locate the next V Bloods available to you — it's your to-do list for the whole game. Clearing V Bloods is what raises your crafting options and, with it, your gear level.");
@@ -95,7 +97,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("castle-heart-territory", "Castle Heart, territory & upkeep", open: true, body: s =>
+        b.Section("castle-heart-territory", "Castle Heart, territory & upkeep", open: true, fill: s =>
         {
             s.P("Your base is built around a CASTLE HEART placed on a territory plot. The Heart claims the surrounding territory, powers your crafting stations and defenses, and must be FUELED with blood essence (gathered from kills / greater blood essence). Let it run dry and your castle enters DECAY — structures degrade and eventually can be lost.");
             s.P("Upgrading the Heart raises your castle level, which increases your servant cap and territory size. Plots are limited, so good early spots get claimed fast on busy servers.");
@@ -112,7 +114,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("map-travel-vampire", "Map, travel & vampire weaknesses", open: true, body: s =>
+        b.Section("map-travel-vampire", "Map, travel & vampire weaknesses", open: true, fill: s =>
         {
             s.P("The world is divided into regions that rise in danger and level as you go outward. Discover WAYGATES to fast-travel between them (you can't carry most resources through waygates by default). World bosses, resource nodes, and points of interest dot each region.");
             s.P("Vampire hazards to respect: SUNLIGHT burns you in the open during the day; GARLIC exposure stacks a debuff indoors in human settlements; HOLY ground and holy enemies deal bonus damage; and SILVER (including silver coins in your inventory) burns you until you have silver resistance. Resistances are improved through gear, consumables, and progression.");
@@ -126,7 +128,7 @@ internal static partial class Guides
 
         // The order of these details matches the guide order in BuildAll, from Bloodcraft through
         // Kindred.
-        b.Section("what-each-server-mod", "What each server mod adds", open: true, body: s =>
+        b.Section("what-each-server-mod", "What each server mod adds", open: true, fill: s =>
         {
             // Which mods a player actually sees depends on detection, so this section describes
             // all of them without assuming any is present.
@@ -157,7 +159,7 @@ internal static partial class Guides
             });
         });
 
-        b.Section("want-more-detail", "Want more detail?", open: true, body: s =>
+        b.Section("want-more-detail", "Want more detail?", open: true, fill: s =>
         {
             s.P("This guide is a primer. For authoritative base-game detail (exact numbers, maps, boss locations) use the official wiki and community links on the Game Guide tab. For each mod's full mechanics and command list, use its guide in this same Settings and Help group. Anything server-specific — drop rates, raid windows, rewards — is best confirmed with your server admin.");
         });
@@ -174,19 +176,21 @@ internal static partial class Guides
         var b = new GuideBuilder(
             id: "gameguide",
             title: "Game Guide",
-            purpose: "Official and community resources for V Rising itself.");
+            purpose: "Official and community resources for V Rising itself.",
+            checkedAgainst: null,
+            kind: GuideKind.General);
 
-        b.Section("v-rising-quick-reference", "V Rising — quick reference", open: true, body: s =>
+        b.Section("v-rising-quick-reference", "V Rising — quick reference", open: true, fill: s =>
         {
             s.P("Links to resources for V Rising itself: the official homepage, the community wiki, fan-maintained guides and the official Discord. Click 'Open' on any row to launch the URL in your default browser. For the server mods, use their guides in Settings and Help.");
         });
 
-        b.Section("official", "Official", open: true, body: s =>
+        b.Section("official", "Official", open: true, fill: s =>
         {
             s.Links(("Game homepage (Stunlock Studios)", "https://playvrising.com"));
         });
 
-        b.Section("community-resources", "Community resources", open: true, body: s =>
+        b.Section("community-resources", "Community resources", open: true, fill: s =>
         {
             // Several rows in one call keep their written order.
             s.Links(
@@ -194,12 +198,12 @@ internal static partial class Guides
                 ("CaDrift — community guides + tools", "https://www.cadrift.net/v-rising/"));
         });
 
-        b.Section("discord", "Discord", open: true, body: s =>
+        b.Section("discord", "Discord", open: true, fill: s =>
         {
             s.Links(("V Rising official Discord", "https://discord.com/invite/vrising"));
         });
 
-        b.Section("suggest-resource", "Suggest a resource", open: true, body: s =>
+        b.Section("suggest-resource", "Suggest a resource", open: true, fill: s =>
         {
             // The text points to the About tab for the issue link, so no URL is placed in plain
             // prose.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using static Garrivo.Services.Guides.GuideBuilder;
+using static Garrivo.Services.Guides.CommandRef;
 
 namespace Garrivo.Services.Guides;
 

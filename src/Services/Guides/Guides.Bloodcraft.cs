@@ -12,14 +12,14 @@ namespace Garrivo.Services.Guides
                 "Levels, classes, weapon expertise, blood legacies, prestige, familiars, professions and quests, and how Garrivo drives them.",
                 "Bloodcraft 1.13.26", GuideKind.FullMod, new[] { "bloodcraft" });
 
-            g.Section("what", expanded: true, s => s.Bullets(
+            g.Section("what", open: true, s => s.Bullets(
                 "Bloodcraft adds an RPG layer to V Rising: character levels, weapon expertise, blood legacies, classes, prestige, familiars, professions and daily and weekly quests.",
                 "It is a <b>server-side</b> mod. Garrivo is the client UI for it: the <b>Bloodcraft</b> tab group shows your progress live and sends the chat commands for you.",
                 "Every system is switched on separately by the server admin. Out of the box all of them are off, so your server may have only some of them.",
                 "It is for players who want to use those systems without memorising commands, and for admins who set them up.",
                 "Every command still works typed in chat. This page lists them all, with every server setting and its default."));
 
-            g.Section("quickstart", expanded: true, s =>
+            g.Section("quickstart", open: true, s =>
             {
                 s.Steps(
                     $"Open the <b>Bloodcraft</b> group in the left rail. It lights up once the server confirms Bloodcraft, usually a few seconds after you join. If it stays grey, see Troubleshooting.",
@@ -32,7 +32,7 @@ namespace Garrivo.Services.Guides
                 s.Callout(CalloutKind.Note, "If a button replies \"... is not enabled\", your server has that system turned off. Only the admin can turn it on.");
             });
 
-            g.Section("concepts", expanded: false, s =>
+            g.Section("concepts", open: false, s =>
             {
                 s.Detail("Which systems are on", d =>
                 {
@@ -179,7 +179,7 @@ namespace Garrivo.Services.Guides
                 });
             });
 
-            g.Section("tabs", expanded: false, s =>
+            g.Section("tabs", open: false, s =>
             {
                 s.P("All tabs are in the <b>Bloodcraft</b> group. Buttons send the command shown; replies appear in chat and the <b>Last server response</b> panel.");
                 s.Tabs(t =>
@@ -212,7 +212,7 @@ namespace Garrivo.Services.Guides
                 s.P("Footer toggles open the draggable overlays: XP, Familiar, Familiar Browser, Daily Quest, Professions and Quick Spawn.");
             });
 
-            g.Section("player", expanded: false, s =>
+            g.Section("player", open: false, s =>
             {
                 s.P($"Arguments in {A("angle brackets")} are required, those in [square brackets] optional. Put names with spaces in double quotes. Names and types ignore case.");
 
@@ -352,7 +352,7 @@ namespace Garrivo.Services.Guides
                 }));
             });
 
-            g.Section("admin", expanded: false, s =>
+            g.Section("admin", open: false, s =>
             {
                 s.Callout(CalloutKind.AdminOnly, $"You need to be authed as a server admin. Run <b>adminauth</b> in the F1 console, then press <b>Re-check admin</b> at the top of the Bloodcraft <b>Admin</b> tab. The server checks every admin command itself.");
                 s.Callout(CalloutKind.OffByDefault, "Every Bloodcraft system is off until you turn it on in the config file, then restart the server. Commands for a system that is off reply \"... is not enabled\".");
@@ -413,7 +413,7 @@ namespace Garrivo.Services.Guides
                 }));
             });
 
-            g.Section("config", expanded: false, s =>
+            g.Section("config", open: false, s =>
             {
                 s.P($"Settings live in <b>BepInEx/config/io.zfolmt.Bloodcraft.cfg</b> on the server. Player data is saved under BepInEx/config/Bloodcraft/. Bloodcraft reads the file at startup, so every change needs a server restart.");
                 s.P("Values ending in 0.x are fractions: 0.25 means 25%. Item and unit settings take PrefabGUID numbers; lists are comma-separated.");
@@ -612,7 +612,7 @@ namespace Garrivo.Services.Guides
                 }));
             });
 
-            g.Section("trouble", expanded: false, s =>
+            g.Section("trouble", open: false, s =>
             {
                 s.Detail("The Bloodcraft tabs are greyed out", d =>
                 {
