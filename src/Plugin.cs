@@ -31,19 +31,24 @@ public class Plugin : BasePlugin
         AddComponent<CoreUpdateBehavior>();
         UIManager = new UIManager();
 
+        WorldTeardownPatch.Resets.Add(OutboundLedger.Reset);
+
+        // Bloodcraft: the reset runner sees every line first; a line it claims is hidden.
         ChatReceivePatch.Handlers.Add(BcResetRunner.TryHandleInbound);
         WorldTeardownPatch.Resets.Add(BcResetRunner.OnWorldTeardown);
         EmberglassBloodcraftBridge.Schedule(Settings.UseEmberglassBridge);
 
+        // Nyarlathotep
         CoreUpdateBehavior.Actions.Add(NyarProtocolService.Tick);
         CoreUpdateBehavior.Actions.Add(NyarToastHost.Tick);
         ChatReceivePatch.Handlers.Add(OnNyarLine);
+        WorldTeardownPatch.Resets.Add(NyarProtocolService.Reset);
+        WorldTeardownPatch.Resets.Add(NyarToastHost.Clear);
+
+        // Uriel
         CoreUpdateBehavior.Actions.Add(UrielClient.Pump);
         CoreUpdateBehavior.Actions.Add(TickUriel);
         ChatReceivePatch.Handlers.Add(OnUrielLine);
-        WorldTeardownPatch.Resets.Add(OutboundLedger.Reset);
-        WorldTeardownPatch.Resets.Add(NyarProtocolService.Reset);
-        WorldTeardownPatch.Resets.Add(NyarToastHost.Clear);
         WorldTeardownPatch.Resets.Add(UrielFeatureState.Reset);
         WorldTeardownPatch.Resets.Add(UrielEvents.Reset);
         WorldTeardownPatch.Resets.Add(UrielClient.Reset);

@@ -18,20 +18,16 @@ internal static class MessageService
     public static bool IsLocalAdmin() => ClientWorld?.LocalUser?.IsAdmin == true;
 
     /// <summary>A visible action, sent as the player.</summary>
-    public static void EnqueueMessage(string text) => Send(text);
+    public static void EnqueueMessage(string text) => Send(text, background: false);
 
     /// <summary>A background read: recorded so its reply can be hidden. False when it cannot send.</summary>
-    public static bool EnqueueMessageSilent(string text)
-    {
-        if (!IsInitialized || string.IsNullOrEmpty(text)) return false;
-        OutboundLedger.RecordBackground(text);
-        return Send(text);
-    }
+    public static bool EnqueueMessageSilent(string text) => Send(text, background: true);
 
-    private static bool Send(string text)
+    private static bool Send(string text, bool background)
     {
         World world = ClientWorld;
         if (world?.LocalUser == null || string.IsNullOrEmpty(text)) return false;
+        if (background) OutboundLedger.RecordBackground(text);
         world.EntityManager.SendNetworkEvent(new ChatMessageEvent { MessageText = text, MessageType = ChatMessageType.Local });
         return true;
     }

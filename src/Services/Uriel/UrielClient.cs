@@ -3,8 +3,8 @@ namespace Garrivo.Services.Uriel;
 /// <summary>
 /// The single sender of `.uriel` commands. Its queue goes out, one command a pump, only while no
 /// control action is in flight or gathering, so a reply window never holds two commands. An
-/// action's confirm goes first, ahead of the queue and into its own window; arms and confirms are reported to the control flow,
-/// and castle-event commands to UrielEvents, as they go.
+/// action's confirm goes first, ahead of the queue and into the window it answers. Arms and
+/// confirms are reported to the control flow, and castle-event commands to UrielEvents, as they go.
 /// </summary>
 internal static class UrielClient
 {
