@@ -27,7 +27,7 @@ internal static class EclipseProtocolService
     public static bool TryHandleServerMessage(string message)
     {
         int bar = message?.LastIndexOf('|') ?? -1;
-        byte[] key = SharedKey();
+        byte[] key = _key ??= SharedKey();
         if (bar < 0 || key == null) return false;
         string payload = message[..bar];
         byte[] signature = new byte[32];
@@ -36,6 +36,9 @@ internal static class EclipseProtocolService
         LatestMessage = payload;
         return true;
     }
+
+    /// <summary>Read once it is there; packets can come ten times a second.</summary>
+    private static byte[] _key;
 
     /// <summary>The key from secrets.json, or null while there is none to read.</summary>
     private static byte[] SharedKey()
