@@ -45,11 +45,8 @@ namespace BepInEx.Configuration
 {
     public sealed class ConfigEntry<T>
     {
-        public string Section { get; }
-        public string Key { get; }
-        public string Description { get; }
         public T Value { get; set; }
-        internal ConfigEntry(string section, string key, T value, string description) { Section = section; Key = key; Value = value; Description = description; }
+        internal ConfigEntry(T value) { Value = value; }
     }
 
     /// <summary>Reads "Key = value" lines under "[Section]" headers; a key the file lacks keeps its default.</summary>
@@ -75,7 +72,7 @@ namespace BepInEx.Configuration
             T value = _saved.TryGetValue((section, key), out string text)
                 ? (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture)
                 : defaultValue;
-            return new ConfigEntry<T>(section, key, value, description);
+            return new ConfigEntry<T>(value);
         }
     }
 }

@@ -9,12 +9,9 @@ namespace Unity.Entities
         /// <summary>The client world while the player is in one; null on the menus.</summary>
         public static World DefaultGameObjectInjectionWorld { get; set; }
 
-        public string Name { get; }
         public EntityManager EntityManager { get; } = new EntityManager();
         /// <summary>The local user entity's User component; null until the user is there.</summary>
         public User LocalUser { get; set; }
-
-        public World(string name) { Name = name; }
     }
 
     public sealed class EntityManager

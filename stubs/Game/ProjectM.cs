@@ -15,7 +15,6 @@ namespace ProjectM.Network
     {
         public string CharacterName;
         public bool IsAdmin;
-        public NetworkId Index;
     }
 
     /// <summary>A chat message on its way to the server.</summary>

@@ -91,8 +91,6 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new();
         public Transform parent { get; private set; }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent)
         {
@@ -117,7 +115,6 @@ namespace UnityEngine
         public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; }
         public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; }
     }
 
     public class CanvasGroup : Behaviour

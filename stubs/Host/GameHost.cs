@@ -50,7 +50,7 @@ public sealed class GameHost
     /// <summary>Enters a world as a local user who is not an admin.</summary>
     public void Join(string characterName = "Player")
     {
-        World = new World("Client_0") { LocalUser = new User { CharacterName = characterName } };
+        World = new World { LocalUser = new User { CharacterName = characterName } };
         World.DefaultGameObjectInjectionWorld = World;
         World.EntityManager.SentToServer += e => Print("-> server: " + e.MessageText);
         _chat = new ClientChatSystem();
