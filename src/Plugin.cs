@@ -7,6 +7,7 @@ using Garrivo.Patches;
 using Garrivo.Services;
 using Garrivo.Services.Bloodcraft;
 using Garrivo.Services.Emberglass;
+using Garrivo.Services.Faust;
 using Garrivo.Services.Nyar;
 using Garrivo.Services.Uriel;
 using Garrivo.UI;
@@ -52,6 +53,9 @@ public class Plugin : BasePlugin
         WorldTeardownPatch.Resets.Add(UrielFeatureState.Reset);
         WorldTeardownPatch.Resets.Add(UrielEvents.Reset);
         WorldTeardownPatch.Resets.Add(UrielClient.Reset);
+
+        // Faust
+        ChatReceivePatch.Handlers.Add(OnFaustLine);
         LogUtils.LogInfo("Garrivo loaded.");
     }
 
@@ -60,6 +64,13 @@ public class Plugin : BasePlugin
     {
         NyarCapture.Observe(line);
         if (NyarWireParser.IsNyarLine(line)) NyarProtocolService.HandleLine(line);
+        return false;
+    }
+
+    /// <summary>Faust's lines go to its diagnostics log; none is claimed.</summary>
+    private static bool OnFaustLine(string line)
+    {
+        if (FaustWireParser.IsFaustLine(line)) FaustDiag.LogIn(line);
         return false;
     }
 

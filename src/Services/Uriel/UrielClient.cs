@@ -3,8 +3,8 @@ namespace Garrivo.Services.Uriel;
 /// <summary>
 /// The single sender of `.uriel` commands. Its queue goes out, one command a pump, only while no
 /// control action is in flight or gathering, so a reply window never holds two commands. An
-/// action's confirm goes first, ahead of the queue and into the window it answers. Arms and
-/// confirms are reported to the control flow, and castle-event commands to UrielEvents, as they go.
+/// action's confirm goes to the front of the queue. Arms and confirms are reported to the control
+/// flow, and castle-event commands to UrielEvents, as they go.
 /// </summary>
 internal static class UrielClient
 {
@@ -17,13 +17,13 @@ internal static class UrielClient
         else _queue.Add(cmd);
     }
 
-    /// <summary>Called every frame. A confirm answers the window that is open, so only it may go while one is.</summary>
+    /// <summary>Called every frame. Every command, a confirm too, waits while a reply window is open.</summary>
     public static void Pump()
     {
         if (_queue.Count == 0 || !MessageService.IsInitialized) return;
         string cmd = _queue[0];
         UrielAction? confirm = ActionOf(cmd, confirm: true), arm = ActionOf(cmd, confirm: false);
-        if (confirm == null && UrielFeatureState.Flow.AnyActive) return;
+        if (UrielFeatureState.Flow.AnyActive) return;
         _queue.RemoveAt(0);
         double now = UrielFeatureState.Now;
         bool eventCommand = cmd.StartsWith(".uriel event ", StringComparison.Ordinal);

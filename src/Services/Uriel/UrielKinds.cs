@@ -12,5 +12,5 @@ public enum UrielAction { StopEvents, PurgeUnits, PurgeObjects, KillSwitch }
 /// <summary>What a reply to an armed action says.</summary>
 public enum UrielReplyKind { Arm, Done, NotArmed, Failure, Note, NotReady }
 
-/// <summary>Where an action stands. ArmSent..ConfirmSent is the in-flight range AnyActive reads, so the order matters.</summary>
-public enum UrielStep { Idle, ArmSent, Armed, ConfirmPending, ConfirmSent, Done, Partial, Expired, NoReply, Refused }
+/// <summary>Where an action stands. ArmSent..ConfirmSent is the in-flight range AnyActive reads, so those two stand together.</summary>
+public enum UrielStep { Idle, Armed, ConfirmPending, ArmSent, ConfirmSent, Done, Partial, Expired, NoReply, Refused }

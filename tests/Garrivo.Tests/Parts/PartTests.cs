@@ -89,15 +89,17 @@ public class PartTests
         Assert.Null(FaustWireParser.Parse("[FAUST:] x=1"));
         Assert.Null(FaustWireParser.Parse("Faust says hello"));
 
-        TestHost.Fresh();
-        FaustDiag.LogIn("[FAUST:claim] on=1");
+        var host = TestHost.Fresh();
+        host.ServerSays("[FAUST:castle] owner=Ana land=North");
         Assert.Empty(TestHost.Log);
         string cfg = Path.Combine(BepInEx.Paths.ConfigPath, "faust-on.cfg");
         File.WriteAllText(cfg, "[Diagnostics]\nFaustDiagnostics = true\n");
         Settings.Bind(new BepInEx.Configuration.ConfigFile(cfg));
-        FaustDiag.LogIn("[FAUST:claim] on=1");
+        host.ServerSays("[FAUST:castle] owner=Ana land=North");
+        host.ServerSays("Faust says hello");
         Settings.Bind(new BepInEx.Configuration.ConfigFile(""));
-        Assert.Equal(new[] { "Info: [Faust][diag] << [FAUST:claim] on=1" }, TestHost.Log);
+        Assert.Equal(new[] { "Info: [Faust][diag] << [FAUST:castle] owner=Ana land=North" }, TestHost.Log);
+        Assert.Equal(new[] { "Faust says hello" }, TestHost.Chat);
     }
 
     [Fact]

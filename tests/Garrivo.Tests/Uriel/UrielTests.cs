@@ -32,7 +32,7 @@ public class UrielTests
     }
 
     [Fact]
-    public void AnArmedPurgeIsConfirmedByASecondPressAndItsReplySetsTheStep()
+    public void StopAllWaitsForThePurgesArmReplyAndTheArmedPurgeIsConfirmedByASecondPress()
     {
         var host = TestHost.Fresh();
         UrielClient.Send(".uriel features");
@@ -41,21 +41,25 @@ public class UrielTests
         Assert.Equal(new[] { ".uriel features", ".uriel purgeall" }, TestHost.Sent);
         Assert.Equal(UrielStep.ArmSent, Flow.Step(UrielAction.PurgeObjects));
 
-        UrielClient.Send(".uriel features");
+        Assert.False(Flow.Press(UrielAction.StopEvents, Now));
+        Assert.True(Flow.Press(UrielAction.StopEvents, Now));
+        UrielClient.Send(UrielControlFlow.Command(UrielAction.StopEvents, true));
         TestHost.Frames(3);
         Assert.Equal(2, TestHost.Sent.Count);
         host.ServerSays("This removes every Uriel-spawned object on the server (12 tracked). Run '.uriel purgeall confirm' within 30 s.");
         Assert.Equal(UrielStep.Armed, Flow.Step(UrielAction.PurgeObjects));
+        TestHost.Frames(1);
+        Assert.Equal(".uriel event stopall", TestHost.Sent.Last());
+        host.ServerSays("Stopped 2 castle event(s).");
+        Assert.Equal(new[] { "Stopped 2 castle event(s)." }, UrielEvents.LastReply);
 
         Assert.False(Flow.Press(UrielAction.PurgeObjects, Now));
         Assert.True(Flow.Press(UrielAction.PurgeObjects, Now));
         UrielClient.Send(UrielControlFlow.Command(UrielAction.PurgeObjects, true));
         TestHost.Frames(3);
-        Assert.Equal(new[] { ".uriel purgeall confirm" }, TestHost.Sent.Skip(2));
+        Assert.Equal(new[] { ".uriel purgeall confirm" }, TestHost.Sent.Skip(3));
         host.ServerSays("Removed 12 Uriel-spawned object(s) server-wide.");
         Assert.Equal(UrielStep.Done, Flow.Step(UrielAction.PurgeObjects));
-        TestHost.Frames(1);
-        Assert.Equal(".uriel features", TestHost.Sent.Last());
     }
 
     [Fact]
