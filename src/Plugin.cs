@@ -56,6 +56,7 @@ public class Plugin : BasePlugin
 
         // Faust
         ChatReceivePatch.Handlers.Add(OnFaustLine);
+
         LogUtils.LogInfo("Garrivo loaded.");
     }
 

@@ -20,10 +20,9 @@ internal static class UrielClient
     /// <summary>Called every frame. Every command, a confirm too, waits while a reply window is open.</summary>
     public static void Pump()
     {
-        if (_queue.Count == 0 || !MessageService.IsInitialized) return;
+        if (_queue.Count == 0 || !MessageService.IsInitialized || UrielFeatureState.Flow.AnyActive) return;
         string cmd = _queue[0];
         UrielAction? confirm = ActionOf(cmd, confirm: true), arm = ActionOf(cmd, confirm: false);
-        if (UrielFeatureState.Flow.AnyActive) return;
         _queue.RemoveAt(0);
         double now = UrielFeatureState.Now;
         bool eventCommand = cmd.StartsWith(".uriel event ", StringComparison.Ordinal);
