@@ -154,9 +154,8 @@ namespace Garrivo.Services.Uriel
             // The client-side arm window has lapsed, so the server would answer "Not armed";
             // nothing is sent.
             if (HasArm(a) && now >= s.ArmUntil) return false;
-            // Only a second press inside the press window sends; the first press just opens the
-            // window.
-            if (s.Step == UrielStep.ConfirmPending && now <= s.PressUntil) return true;
+            // Only the first press sends; a second press inside the press window sends nothing.
+            if (s.Step == UrielStep.ConfirmPending && now <= s.PressUntil) return false;
             // BeforePress is what Tick restores if the confirm never leaves. A repeat press on an
             // unarmed action keeps the first saved step, so it cannot save ConfirmPending itself.
             s.BeforePress = HasArm(a) ? UrielStep.Armed
@@ -165,7 +164,7 @@ namespace Garrivo.Services.Uriel
             // Example: armed until 125, pressed at 123, so the press window ends at 125 rather
             // than 126.
             s.PressUntil = HasArm(a) ? Math.Min(now + PressWindow, s.ArmUntil) : now + PressWindow;
-            return false;
+            return true;
         }
 
         public void ConfirmSent(UrielAction a, double now)

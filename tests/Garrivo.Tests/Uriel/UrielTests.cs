@@ -32,7 +32,7 @@ public class UrielTests
     }
 
     [Fact]
-    public void StopAllWaitsForThePurgesArmReplyAndTheArmedPurgeIsConfirmedByASecondPress()
+    public void StopAllWaitsForThePurgesArmReplyAndOnePressConfirmsTheArmedPurge()
     {
         var host = TestHost.Fresh();
         UrielClient.Send(".uriel features");
@@ -41,8 +41,8 @@ public class UrielTests
         Assert.Equal(new[] { ".uriel features", ".uriel purgeall" }, TestHost.Sent);
         Assert.Equal(UrielStep.ArmSent, Flow.Step(UrielAction.PurgeObjects));
 
-        Assert.False(Flow.Press(UrielAction.StopEvents, Now));
         Assert.True(Flow.Press(UrielAction.StopEvents, Now));
+        Assert.False(Flow.Press(UrielAction.StopEvents, Now));
         UrielClient.Send(UrielControlFlow.Command(UrielAction.StopEvents, true));
         TestHost.Frames(3);
         Assert.Equal(2, TestHost.Sent.Count);
@@ -53,8 +53,8 @@ public class UrielTests
         host.ServerSays("Stopped 2 castle event(s).");
         Assert.Equal(new[] { "Stopped 2 castle event(s)." }, UrielEvents.LastReply);
 
-        Assert.False(Flow.Press(UrielAction.PurgeObjects, Now));
         Assert.True(Flow.Press(UrielAction.PurgeObjects, Now));
+        Assert.False(Flow.Press(UrielAction.PurgeObjects, Now));
         UrielClient.Send(UrielControlFlow.Command(UrielAction.PurgeObjects, true));
         TestHost.Frames(3);
         Assert.Equal(new[] { ".uriel purgeall confirm" }, TestHost.Sent.Skip(3));
@@ -69,7 +69,6 @@ public class UrielTests
         UrielClient.Send(".uriel killswitch");
         TestHost.Frames(1);
         host.ServerSays("This removes everything Uriel put in the world: events, units, objects. To keep it off afterwards, set [General] Enabled = false in the config.");
-        Flow.Press(UrielAction.KillSwitch, Now);
         Flow.Press(UrielAction.KillSwitch, Now);
         UrielClient.Send(".uriel killswitch confirm");
         TestHost.Frames(1);
@@ -104,7 +103,6 @@ public class UrielTests
         Assert.False(Flow.Press(UrielAction.PurgeUnits, Now));
 
         Assert.False(Flow.CanArm(UrielAction.StopEvents));
-        Assert.False(Flow.Press(UrielAction.StopEvents, Now));
         Assert.True(Flow.Press(UrielAction.StopEvents, Now));
         UrielClient.Send(UrielControlFlow.Command(UrielAction.StopEvents, true));
         TestHost.Frames(1);
@@ -153,7 +151,7 @@ public class UrielTests
         Assert.Equal(UrielStep.ArmSent, flow.Step(UrielAction.PurgeObjects));
         Assert.Single(flow.Unsolicited);
         flow.OnLine("This removes every Uriel-spawned object on the server (1 tracked). Run '.uriel purgeall confirm' within 30 s.", 105);
-        Assert.False(flow.Press(UrielAction.PurgeObjects, 124));
+        Assert.True(flow.Press(UrielAction.PurgeObjects, 124));
         Assert.Equal(1, flow.ArmSecondsLeft(UrielAction.PurgeObjects, 124));
         flow.Tick(127.5);
         Assert.Equal(UrielStep.Expired, flow.Step(UrielAction.PurgeObjects));
