@@ -163,8 +163,8 @@ internal sealed class NyarForm
         foreach (var ln in lines)
         {
             // The units line is the first "action: " line whose next word is a count of waves,
-            // e.g. "action: 3 waves every 20s, ...".
-            if (ln.StartsWith("action: ", StringComparison.Ordinal) && Regex.IsMatch(ln, @"^action: \d+ waves"))
+            // e.g. "action: 3 waves every 20s, ..." or "action: 1 wave every 20s, ...".
+            if (ln.StartsWith("action: ", StringComparison.Ordinal) && Regex.IsMatch(ln, @"^action: \d+ waves?\b"))
             {
                 unitsLine = ln;
                 break;

@@ -152,7 +152,7 @@ internal static class NyarInfoParse
     {
         foreach (string ln in lines)
         {
-            if (!ln.StartsWith("action: ", StringComparison.Ordinal) || ln.IndexOf(" waves every ", StringComparison.Ordinal) < 0)
+            if (!ln.StartsWith("action: ", StringComparison.Ordinal) || !Regex.IsMatch(ln, " waves? every "))
                 continue;
             string rest;
             // In the "units below" form the entries sit on separate "units: " lines, which are

@@ -160,6 +160,9 @@ public class NyarJobTests
         Assert.Equal("10", form.Get("action.radius"));
         Assert.Equal("CHAR_Bandit_Thug:2,pool:marauders:5", form.Get("action.units"));
         Assert.NotNull(NyarFieldRules.CheckValue(NyarFieldRules.Spec("action.radius"), "40"));
+        var oneWave = NyarForm.Read(Card.Select(l => l.Replace("3 waves", "1 wave")).ToList());
+        Assert.Equal((NyarEventKind.Units, "1", "CHAR_Bandit_Thug:2,pool:marauders:5"),
+            (oneWave.Kind, oneWave.Values["action.waves"], oneWave.Values["action.units"]));
 
         form.Set("action.radius", "20");
         form.Set("durationSeconds", "900");
