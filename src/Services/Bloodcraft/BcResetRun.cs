@@ -23,9 +23,10 @@ internal sealed class BcResetRun
 
     /// <summary>
     /// How long to wait before the next command. Prestige — Blood, Shadow, Exo — is the only command the
-    /// server parks, so it needs longer than the rest, which answer straight away.
+    /// server parks, for about two seconds, so it needs longer than the rest, which answer straight
+    /// away.
     /// </summary>
-    public const double PrestigeWait = 1.5;
+    public const double PrestigeWait = 6.0;
     public const double OtherWait = 4.0;
 
     /// <summary>After a run ends, the ledger stays open this long for late replies.</summary>

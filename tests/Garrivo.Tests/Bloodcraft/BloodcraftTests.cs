@@ -36,6 +36,14 @@ public class BloodcraftTests
         Assert.Equal(BcRunState.Finished, BcResetRunner.Current.State);
         Assert.Equal("Finished Ana Bell: 1 reset, 1 skipped, system off (familiar).", BcResetRunner.Current.Summary());
         Assert.Empty(TestHost.Chat);
+
+        var prestige = BcResetPlan.Build(name, new BcResetOptions { Weapons = false, Legacies = false, Professions = false, Level = false });
+        Assert.Null(BcResetRunner.Start(name, prestige));
+        TestHost.Frames(22);
+        Assert.Equal(prestige[0].Command, TestHost.Sent.Last());
+        host.ServerSays($"{prestige[0].Type} prestige reset for Ana Bell.");
+        TestHost.Frames(3);
+        Assert.Equal((BcStepState.Ok, false, prestige[1].Command), (prestige[0].State, prestige[0].Late, TestHost.Sent.Last()));
     }
 
     [Fact]
