@@ -46,7 +46,7 @@ internal static class UrielEvents
     /// <summary>The last few run announcements.</summary>
     public static IReadOnlyList<string> RunLog => _log;
 
-    private static float _clockStartAt = -1f;
+    private static float _clockStartAt = float.NegativeInfinity;
 
     /// <summary>When the clock stopped; -1 while it runs.</summary>
     private static float _endAt = -1f;
@@ -177,7 +177,7 @@ internal static class UrielEvents
         if (t.StartsWith("Event layout of plot", StringComparison.Ordinal)
             || t.StartsWith("Stand inside a castle plot to set up its event", StringComparison.Ordinal)
             || t.StartsWith("You can only set up events in your own castle", StringComparison.Ordinal))
-            SetState(Availability.Available);
+            return SetState(Availability.Available);
 
         if (ReBegun.Match(t) is { Success: true } b)
         {
@@ -291,7 +291,7 @@ internal static class UrielEvents
         if (t.StartsWith("No event is running on this plot", StringComparison.Ordinal))
         {
             // Counters are kept, but at None HudText shows only its placeholder line.
-            if (Phase is RunPhase.Spawning or RunPhase.Running) { Phase = RunPhase.None; _clockStartAt = _endAt = -1f; }
+            if (Phase is RunPhase.Spawning or RunPhase.Running) { Phase = RunPhase.None; _clockStartAt = float.NegativeInfinity; _endAt = -1f; }
             SetState(Availability.Available);   // the server spoke events
             return true;
         }
@@ -299,7 +299,7 @@ internal static class UrielEvents
     }
 
     /// <summary>Seconds since the run's clock started, or -1 when there is no clock.</summary>
-    public static int ElapsedSeconds => _clockStartAt < 0f
+    public static int ElapsedSeconds => float.IsNegativeInfinity(_clockStartAt)
         ? -1
         : Math.Max(0, (int)((_endAt >= 0f ? _endAt : Time.realtimeSinceStartup) - _clockStartAt));
 
@@ -379,7 +379,8 @@ internal static class UrielEvents
         RunName = RunOptions = FinalTime = "";
         LimitSeconds = Doors = GroupsCleared = Groups = BossesLeft = Bosses = Units = 0;
         // Phase is left alone here; callers set it themselves.
-        _clockStartAt = _endAt = -1f;
+        _clockStartAt = float.NegativeInfinity;
+        _endAt = -1f;
     }
 
     /// <summary>

@@ -24,8 +24,8 @@ public sealed class UrielFeatureModel
     {
         if (s == null) return false;
         // The first snapshot always counts as a change, even if every value equals Unknown's
-        // replacement.
-        var changed = !HasSnapshot || ObjectsAdminOnly != s.ObjectsAdminOnly || EventsAdminOnly != s.EventsAdminOnly;
+        // replacement, and so does one that clears an admin-only objects refusal.
+        var changed = !HasSnapshot || ObjectsRefusedAdminOnly || ObjectsAdminOnly != s.ObjectsAdminOnly || EventsAdminOnly != s.EventsAdminOnly;
         foreach (var kv in s.Values)
         {
             if (Raw(kv.Key) != kv.Value) changed = true;
