@@ -8,14 +8,14 @@ namespace Garrivo.Services.Guides;
 /// </summary>
 internal sealed class GuideBuilder
 {
-    private readonly Guide _g;
+    private readonly Guide _guide;
 
     public GuideBuilder(string id, string title, string purpose, string checkedAgainst, GuideKind kind,
         params string[] manifestMods)
     {
         // A null manifestMods list becomes an empty array, so the Length check in Section never
         // meets null.
-        _g = new Guide
+        _guide = new Guide
         {
             Id = id, Title = title, Purpose = purpose, CheckedAgainst = checkedAgainst, Kind = kind,
             ManifestMods = manifestMods ?? System.Array.Empty<string>()
@@ -34,8 +34,8 @@ internal sealed class GuideBuilder
         var s = new GuideSection { Key = key, Title = title, Open = open };
         // Blocks default to the first manifest mod, or null when the guide has none. A null fill
         // still adds an empty section.
-        fill?.Invoke(new Blocks(s.Blocks, _g.ManifestMods.Length > 0 ? _g.ManifestMods[0] : null));
-        _g.Sections.Add(s);
+        fill?.Invoke(new Blocks(s.Blocks, _guide.ManifestMods.Length > 0 ? _guide.ManifestMods[0] : null));
+        _guide.Sections.Add(s);
         return this;
     }
 
@@ -48,7 +48,7 @@ internal sealed class GuideBuilder
     /// This returns the live instance, not a copy. Builder calls made after Build still change the
     /// returned guide.
     /// </summary>
-    public Guide Build() => _g;
+    public Guide Build() => _guide;
 
     /// <summary>The slim block view handed to a section's fill: the supported block methods and nothing else.</summary>
     internal sealed class Blocks

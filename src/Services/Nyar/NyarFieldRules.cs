@@ -951,10 +951,10 @@ internal static class NyarFieldRules
                     // The per-kill pair is ordered so the server never holds a min above its max
                     // between two sends. Normally min goes first (max gets +1). When the drafted
                     // min is above the loaded max, max goes first (min gets +1).
-                    var fling = MinAboveLoadedMax(list, spread, loaded);
+                    var minAboveMax = MinAboveLoadedMax(list, spread, loaded);
                     // This is true for perKillMax unless the min is above the loaded max, and true
                     // for perKillMin only when it is.
-                    rest += k.EndsWith(".perKillMax", StringComparison.Ordinal) != fling ? 1 : 0;
+                    rest += k.EndsWith(".perKillMax", StringComparison.Ordinal) != minAboveMax ? 1 : 0;
                 }
                 keyed.Add((pri, rest, n++, set));
             }

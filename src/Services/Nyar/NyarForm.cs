@@ -133,11 +133,11 @@ internal sealed class NyarForm
         // the reason the event cannot run, no rows.
         if (lines.Count == 1 && !Head.IsMatch(lines[0]))
         {
-            var rj = ReasonLine.Match(lines[0]);
-            if (rj.Success)
+            var reason = ReasonLine.Match(lines[0]);
+            if (reason.Success)
             {
                 r.ReasonOnly = true;
-                r.NotReady = rj.Groups[2].Value;
+                r.NotReady = reason.Groups[2].Value;
                 return r;
             }
         }
@@ -154,8 +154,8 @@ internal sealed class NyarForm
         put("conditions.cooldownMinutes", M(conds, @"cooldown (\d+) min"));
         put("conditions.chancePercent", M(conds, @"chance (\d+)%"));
 
-        var ap = find("action: apocalypse");
-        var comet = find("action: infestation of the ");
+        var apocalypse = find("action: apocalypse");
+        var infestation = find("action: infestation of the ");
         var march = find("action: horde march of the ");
         var empower = NyarInfoParse.Empower(lines, out var empFactions, out var empStats);
         var waveList = NyarInfoParse.IsWaveList(lines);
@@ -172,10 +172,10 @@ internal sealed class NyarForm
         }
         // Kinds are tried in this order, so a card with an apocalypse line is read as an
         // apocalypse even if other action lines exist.
-        if (ap != null)
+        if (apocalypse != null)
         {
             r.Kind = NyarEventKind.Apocalypse;
-            put("action.marchSpeed", M(ap, @", march (\d+(?:\.\d{1,2})?) m/s$"));
+            put("action.marchSpeed", M(apocalypse, @", march (\d+(?:\.\d{1,2})?) m/s$"));
             var goal = find("goal: ");
             put("action.goal.name", M(goal, @"^goal: (.+), radius \d+, at "));
             put("action.goal.radius", M(goal, @", radius (\d+), at "));
@@ -187,7 +187,7 @@ internal sealed class NyarForm
             put("action.bosses", Bosses(NyarInfoParse.FinalBosses(lines)));
             r.Pools = NyarInfoParse.Pools(lines, out r.PoolsComplete);
         }
-        else if (comet != null)
+        else if (infestation != null)
         {
             r.Kind = NyarEventKind.Infestation;
             var o = NyarInfoParse.Origins(find("origins: "));
@@ -264,9 +264,9 @@ internal sealed class NyarForm
             put("action.behaviour", string.IsNullOrEmpty(mode) ? null : mode);
             v["action.loot"] = NyarInfoParse.SpawnFlag(lines, "loot on") ? "true" : "false";
             v["action.allowTerritory"] = NyarInfoParse.SpawnFlag(lines, "claimed territory allowed") ? "true" : "false";
-            var puOne = NyarInfoParse.Pursuit(lines);
+            var pursuit = NyarInfoParse.Pursuit(lines);
             // A pursuit of zero or less is shown as "none".
-            v["action.pursuit"] = puOne > 0 ? Inv(puOne) : "none";
+            v["action.pursuit"] = pursuit > 0 ? Inv(pursuit) : "none";
             put("action.bosses", Bosses(NyarInfoParse.FinalBosses(lines)));
             r.Pools = NyarInfoParse.Pools(lines, out r.PoolsComplete);
             var marchLine = find("march: ");
@@ -290,7 +290,7 @@ internal sealed class NyarForm
             {
                 r.DestinationConflicts.Add("location");
             }
-            if (puOne > 0)
+            if (pursuit > 0)
             {
                 r.DestinationConflicts.Add("pursuit");
             }
@@ -591,10 +591,10 @@ internal sealed class NyarForm
     {
         if (field == "action.destination" && value == "none")
         {
-            foreach (var kid in new[] { "action.destination.name", "action.destination.radius", "action.marchSpeed" })
+            foreach (var key in new[] { "action.destination.name", "action.destination.radius", "action.marchSpeed" })
             {
-                Load.Values.Remove(kid);
-                Load.Unread.Remove(kid);
+                Load.Values.Remove(key);
+                Load.Unread.Remove(key);
             }
         }
         else if (field == "action.start" && value == "here")

@@ -220,7 +220,7 @@ internal static class NyarInfoParse
             var items = new List<string>();
             // Units ends up null when the entry text is empty or when any part matches neither
             // entry shape; otherwise it holds the comma-joined items.
-            bool unparsed = rest.Length > 0;
+            bool allParsed = rest.Length > 0;
             foreach (string part in Split(rest))
             {
                 var fm = FixedEntry.Match(part);
@@ -231,9 +231,9 @@ internal static class NyarInfoParse
                 var pm = PoolEntry.Match(part);
                 if (pm.Success) { items.Add("pool:" + pm.Groups[2].Value + ":" + pm.Groups[1].Value);
                     if (pm.Groups[3].Value.Length > 0) w.HasExtras = true; continue; }
-                unparsed = false;
+                allParsed = false;
             }
-            w.Units = unparsed ? string.Join(",", items) : null;
+            w.Units = allParsed ? string.Join(",", items) : null;
             w.Bosses = WaveBosses(lines, w.N);
             result.Add(w);
         }
