@@ -15,8 +15,7 @@ internal static class NyarFieldRules
         // ── the server's own numbers ─────────────────────────────────────
         public const int MinPursuit = 15;
         /// <summary>
-        /// The same bounds are written again as literals in Spec's action.pursuit case; changing
-        /// one doesn't change the other.
+        /// Spec's action.pursuit case reads MinPursuit and MaxPursuit.
         /// </summary>
         public const int MaxPursuit = 600;     // the server's longest wave
         public const int MaxPools = 8;
@@ -34,8 +33,7 @@ internal static class NyarFieldRules
         public const int MaxWave = 10;         // pursuit waves
         public const int MaxFactions = 5;
         /// <summary>
-        /// These match the literals in Spec's behaviour.range, location.near and location.far
-        /// cases; the specs don't read them.
+        /// Spec's behaviour.range, location.near and location.far cases read these bounds.
         /// </summary>
         public const int MinHuntRange = 10;
         public const int MaxHuntRange = 60;
@@ -105,7 +103,7 @@ internal static class NyarFieldRules
                 case "action.radius":
                     return I(field, "Spawn radius", 2, 30, 1, "m", false, 5m, 10, 20);
                 case "action.pursuit":
-                    return Named(I(field, "Pursuit", 15, 600, 15, "s", true, 30m, 60, 120, 300),
+                    return Named(I(field, "Pursuit", MinPursuit, MaxPursuit, 15, "s", true, 30m, 60, 120, 300),
                         "no pursuit");
 
                 case "action.modifiers.level":
@@ -165,11 +163,11 @@ internal static class NyarFieldRules
                         300m, 500, 1000);
 
                 case "behaviour.range":
-                    return I(field, "Hunt range", 10, 60, 5, "m", false, 20m, 30, 60);
+                    return I(field, "Hunt range", MinHuntRange, MaxHuntRange, 5, "m", false, 20m, 30, 60);
                 case "location.near":
-                    return I(field, "Nearest", 10, 60, 5, "m", false, 20m, 30);
+                    return I(field, "Nearest", MinNear, MaxNear, 5, "m", false, 20m, 30);
                 case "location.far":
-                    return I(field, "Farthest", 15, 80, 5, "m", false, 30m, 40, 60);
+                    return I(field, "Farthest", MinFar, MaxFar, 5, "m", false, 30m, 40, 60);
             }
 
             // The little-known rules, under every path they live at.
@@ -808,7 +806,7 @@ internal static class NyarFieldRules
             if (!bosses && mergeRepeats)
                 foreach (var e in rows)
                     if (e.IsPool && e.Pool == pool)
-                    { e.Count = Math.Min(500, e.Count + count); return; }
+                    { e.Count = Math.Min(MaxUnitCount, e.Count + count); return; }
             rows.Add(bosses
                 ? new NyarEntry { Pool = pool, Min = min, Max = max }
                 : new NyarEntry { Pool = pool, Count = count });
