@@ -10,7 +10,7 @@ internal static class RailPolicy
     public static bool IsModGroup(string title) => Array.IndexOf(ModGroups, title) >= 0;
 
     // Apply once on header click. Only the clicked header opens, and only if it is usable - never
-    // because it became the active group (P8). Under accordion, opening one closes the rest.
+    // because it became the active group. Under accordion, opening one closes the rest.
     public static RailChanges HeaderClick(IReadOnlyList<RailGroup> groups, string title, bool accordion)
     {
         // User control is claimed even when the title is unknown or unusable and nothing else
