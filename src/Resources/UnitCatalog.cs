@@ -34,11 +34,11 @@ internal static class UnitCatalog
                 // entry whose faction is Legion, including the GateBoss rows, even when the handle
                 // names another group. "bandit" matches the Carriage and CarriageHorse rows
                 // through "BanditAnimal" and similar handle parts.
-                if (u.Item1.IndexOf(tok, System.StringComparison.OrdinalIgnoreCase) < 0
-                    && u.Item2.IndexOf(tok, System.StringComparison.OrdinalIgnoreCase) < 0)
+                if (u.Handle.IndexOf(tok, System.StringComparison.OrdinalIgnoreCase) < 0
+                    && u.Faction.IndexOf(tok, System.StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     // 'vblood' as a filter token matches every V Blood entry
-                    if (!u.Item4 || !"vblood".StartsWith(tok.Replace(" ", ""), System.StringComparison.OrdinalIgnoreCase)) { ok = false; break; }
+                    if (!u.VBlood || !"vblood".StartsWith(tok.Replace(" ", ""), System.StringComparison.OrdinalIgnoreCase)) { ok = false; break; }
                 }
             }
             // One failed token is enough to skip the entry. The inner loop breaks early, so the
@@ -46,7 +46,7 @@ internal static class UnitCatalog
             if (!ok) continue;
             // The insert value is the raw handle, with its "CHAR_" prefix and underscores kept.
             // Only the label is reformatted for display.
-            result.Add((Label(u), u.Item1));
+            result.Add((Label(u), u.Handle));
             // The limit is checked after adding, so the list stops at exactly max entries when
             // there are enough matches. With max of 0 or below, the first match is still added
             // before the break, so one entry comes back. Entries beyond the limit are dropped, not
